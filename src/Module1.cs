@@ -52,236 +52,224 @@ internal partial class Module1 {
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     public static unsafe extern void* EncodePointer(void* _Ptr);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"ucrtbase.dll", 
+               EntryPoint="_invalid_parameter_noinfo_noreturn", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _invalid_parameter_noinfo_noreturn();
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__CxxQueryExceptionSize", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxQueryExceptionSize();
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="_CxxThrowException", 
                CallingConvention=CallingConvention.StdCall, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__CxxDetectRethrow", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int __CxxDetectRethrow(void* p0);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__CxxUnregisterExceptionObject", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void __CxxUnregisterExceptionObject(void* p0, int p1);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__CxxExceptionFilter", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="fwrite", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern uint fwrite(void* p0, uint p1, uint p2, _iobuf* p3);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"MSVCP140.dll", 
+               EntryPoint="__ExceptionPtrDestroy", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void __ExceptionPtrDestroy(void* p0);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static unsafe extern void delete(void* p0, uint p1);
+    internal static unsafe void delete(void* p0, uint p1) {
+        CrtHeap.release(p0);
+    }
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__std_exception_copy", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void __std_exception_copy(__std_exception_data* p0, __std_exception_data* p1);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"MSVCP140.dll", 
+               EntryPoint="?_Xlength_error@std@@YAXPBD@Z", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void throwLengthError(sbyte* p0);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"MSVCP140.dll", 
+               EntryPoint="__ExceptionPtrCopy", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void __ExceptionPtrCopy(void* p0, void* p1);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="fclose", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int fclose(_iobuf* p0);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static unsafe extern void* @new(uint p0);
+    internal static unsafe void* @new(uint p0) {
+        return CrtHeap.allocate(p0);
+    }
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="fopen", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern _iobuf* fopen(sbyte* p0, sbyte* p1);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__CxxRegisterExceptionObject", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int __CxxRegisterExceptionObject(void* p0, void* p1);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="memmove", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void* memmove(void* p0, void* p1, uint p2);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static unsafe extern void deleteArray(void* p0, uint p1);
+    internal static unsafe void deleteArray(void* p0, uint p1) {
+        CrtHeap.release(p0);
+    }
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__std_exception_destroy", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void __std_exception_destroy(__std_exception_data* p0);
 
-    [DllImport(@"", 
-               EntryPoint="", 
-               CallingConvention=CallingConvention.Cdecl, 
-               SetLastError=true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static unsafe extern void* malloc(uint p0);
+    internal static unsafe void* malloc(uint p0) {
+        return CrtHeap.allocate(p0);
+    }
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="fread", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern uint fread(void* p0, uint p1, uint p2, _iobuf* p3);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="strchr", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern sbyte* strchrNative(sbyte* p0, int p1);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="strstr", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern sbyte* strstr(sbyte* p0, sbyte* p1);
 
-    [DllImport(@"", 
-               EntryPoint="", 
-               CallingConvention=CallingConvention.Cdecl, 
-               SetLastError=true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static unsafe extern void free(void* p0);
+    internal static unsafe void free(void* p0) {
+        CrtHeap.release(p0);
+    }
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="strtol", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int strtol(sbyte* p0, sbyte** p1, int p2);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="strncmp", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int strncmp(sbyte* p0, sbyte* p1, uint p2);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="strncpy", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern sbyte* strncpy(sbyte* p0, sbyte* p1, uint p2);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="strtoll", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern long strtoll(sbyte* p0, sbyte** p1, int p2);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="fseek", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int fseek(_iobuf* p0, int p1, int p2);
 
-    [DllImport(@"", 
-               EntryPoint="", 
-               CallingConvention=CallingConvention.Cdecl, 
-               SetLastError=true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static unsafe extern void* realloc(void* p0, uint p1);
+    internal static unsafe void* realloc(void* p0, uint p1) {
+        return CrtHeap.reallocate(p0, p1);
+    }
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="ftell", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -292,24 +280,24 @@ internal partial class Module1 {
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void* _getFiberPtrId();
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"ucrtbase.dll", 
+               EntryPoint="_cexit", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _cexit();
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"KERNEL32.dll", 
+               EntryPoint="Sleep", 
                CallingConvention=CallingConvention.StdCall, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void Sleep(uint p0);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"msvcrt", 
+               EntryPoint="abort", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -320,32 +308,32 @@ internal partial class Module1 {
     [SuppressUnmanagedCodeSecurity]
     internal static extern void __security_init_cookie();
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__FrameUnwindFilter", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__current_exception_context", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static unsafe extern void** __current_exception_context();
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"ucrtbase.dll", 
+               EntryPoint="terminate", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void terminate();
 
-    [DllImport(@"", 
-               EntryPoint="", 
+    [DllImport(@"VCRUNTIME140.dll", 
+               EntryPoint="__current_exception", 
                CallingConvention=CallingConvention.Cdecl, 
                SetLastError=true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -614,7 +602,7 @@ internal partial class Module1 {
     /// Windows Forms needs the single-threaded apartment this attribute sets on the main thread.
     /// </summary>
     [STAThread]
-    internal static int main() {
+    internal static int Main() {
         System.Windows.Forms.Application.EnableVisualStyles();
         // This must run before the first window is created. Windows Forms throws if it is called
         // afterwards.
@@ -3625,7 +3613,7 @@ internal partial class Module1 {
                             block = Marshal.ReAllocHGlobal(new IntPtr((void*)begin), new IntPtr(*(int*)__pexit_list_size * 4 + 8));
                             end = (delegate*<void>*)((byte*)block.ToPointer() + ((byte*)end - (byte*)begin));
                             begin = (delegate*<void>*)block.ToPointer();
-                            *(int*)__pexit_list_size = *(int*)__pexit_list_size + 4;
+                            *(int*)__pexit_list_size = *(int*)__pexit_list_size + 2;
                         }
                     }
                     *(int*)end = (int)(void*)func;

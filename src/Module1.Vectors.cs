@@ -1,0 +1,270 @@
+using System;
+
+internal partial class Module1 {
+    /// <summary>
+    /// Frees a block that allocate and its siblings gave for this many bytes. One of 4096 bytes or
+    /// more goes back through the raw pointer that allocateLargeBlock stored before it.
+    /// </summary>
+    internal static unsafe void deallocate(void* block, uint bytes) {
+        if (bytes >= 4096u) {
+            block = (void*)*(int*)((byte*)block - 4);
+        }
+        delete(block, bytes);
+    }
+
+    /// <summary>
+    /// Frees the vector's block, whose capacity is in elementSize-byte elements, and puts block in
+    /// its place holding count elements with room for capacity.
+    /// </summary>
+    internal static unsafe void replaceBlock(void* self, void* block, uint count, uint capacity, uint elementSize) {
+        int first = *(int*)self;
+        if (first != 0) {
+            deallocate((void*)first, (uint)(*(int*)((byte*)self + 8) - first));
+        }
+        *(int*)self = (int)block;
+        *(int*)((byte*)self + 4) = (int)block + (int)(count * elementSize);
+        *(int*)((byte*)self + 8) = (int)block + (int)(capacity * elementSize);
+    }
+
+    internal static unsafe void xp(std.bn* self, uint* _Val) {
+        int last = *(int*)((byte*)self + 4);
+        if (last != *(int*)((byte*)self + 8)) {
+            *(uint*)last = *_Val;
+            *(int*)((byte*)self + 4) = last + 4;
+            return;
+        }
+        uint oldSize = uintCount(self);
+        if (oldSize == 1073741823u) {
+            zn();
+        }
+        uint newCapacity = uintGrowth(self, oldSize + 1u);
+        uint* block = allocateUints((std.fa*)self, newCapacity);
+        // The new element is built first, since _Val may point into the old block.
+        *(block + oldSize) = *_Val;
+        uintUninitializedMove((uint*)*(int*)self, (uint*)last, block, (std.fa*)self);
+        replaceBlock(self, block, oldSize + 1u, newCapacity, 4u);
+    }
+
+    internal static unsafe void zf(std.bn* self) {
+        replaceBlock(self, null, 0u, 0u, 4u);
+    }
+
+    internal static unsafe void zo(std.dm* self) {
+        replaceBlock(self, null, 0u, 0u, 8u);
+    }
+
+    internal static unsafe void zt(std.bo* self) {
+        replaceBlock(self, null, 0u, 0u, 3u);
+    }
+
+    internal static unsafe void zj(std.bp* self) {
+        destroyPathRange((std.dm*)*(int*)self, (std.dm*)*(int*)((byte*)self + 4), (std.fb*)self);
+        replaceBlock(self, null, 0u, 0u, 12u);
+    }
+
+    internal static unsafe std.dm* yn(std.dm* self, std.dm* _Right) {
+        pointsInit(self);
+        uint count = pointCount(_Right);
+        if (count != 0u) {
+            pointsBuy(self, count);
+            *(int*)((byte*)self + 4) = (int)adc((Point*)*(int*)_Right, (Point*)*(int*)((byte*)_Right + 4), (Point*)*(int*)self, (std.fc*)self);
+        }
+        return self;
+    }
+
+    /// <summary>
+    /// Inserts a copy of value at _Whereptr when the vector is full: a grown block gets the new
+    /// element, then the old ones moved around it, and the old block is freed.
+    /// </summary>
+    internal static unsafe std.dm* abx(std.bp* self, uint _Whereptr, std.dm* value) {
+        uint oldSize = pathCount(self);
+        if (oldSize == 357913941u) {
+            zn();
+        }
+        uint newCapacity = pathGrowth(self, oldSize + 1u);
+        std.dm* block = allocatePaths((std.fb*)self, newCapacity);
+        std.dm* first = (std.dm*)*(int*)self;
+        std.dm* where = (std.dm*)_Whereptr;
+        std.dm* newElement = (std.dm*)((byte*)block + ((byte*)where - (byte*)first));
+        yn(newElement, value);
+        afj(first, where, block, (std.fb*)self);
+        afj(where, (std.dm*)*(int*)((byte*)self + 4), (std.dm*)((byte*)newElement + 12), (std.fb*)self);
+        replaceBlock(self, block, oldSize + 1u, newCapacity, 12u);
+        return newElement;
+    }
+
+    internal static unsafe Point* acd(std.dm* self, uint _Whereptr, Point* value) {
+        uint oldSize = pointCount(self);
+        if (oldSize == 536870911u) {
+            zn();
+        }
+        uint newCapacity = pointGrowth(self, oldSize + 1u);
+        Point* block = allocatePoints((std.fc*)self, newCapacity);
+        Point* first = (Point*)*(int*)self;
+        Point* where = (Point*)_Whereptr;
+        Point* newElement = (Point*)((byte*)block + ((byte*)where - (byte*)first));
+        constructPoint((std.fc*)self, newElement, value);
+        adc(first, where, block, (std.fc*)self);
+        adc(where, (Point*)*(int*)((byte*)self + 4), (Point*)((byte*)newElement + 8), (std.fc*)self);
+        replaceBlock(self, block, oldSize + 1u, newCapacity, 8u);
+        return newElement;
+    }
+
+    /// <summary>
+    /// Moves the points to a block of exactly _Newcapacity points.
+    /// </summary>
+    internal static unsafe void zs(std.dm* self, uint _Newcapacity) {
+        uint count = pointCount(self);
+        Point* block = allocatePoints((std.fc*)self, _Newcapacity);
+        adc((Point*)*(int*)self, (Point*)*(int*)((byte*)self + 4), block, (std.fc*)self);
+        replaceBlock(self, block, count, _Newcapacity, 8u);
+    }
+
+    internal static void zn() {
+        throw new InvalidOperationException("vector too long");
+    }
+
+    internal static void uv() {
+        throw new OverflowException("bad array new length");
+    }
+
+    /// <summary>
+    /// Capacity grows by half, at least to _Newsize with its low four bits set, at most to the
+    /// maximum size.
+    /// </summary>
+    internal static unsafe uint stringGrowth(std.de* self, uint _Newsize) {
+        uint oldCapacity = (uint)*(int*)((byte*)self + 20);
+        uint requested = _Newsize | 15u;
+        if (requested > 2147483647u || oldCapacity > 2147483647u - (oldCapacity >> 1)) {
+            return 2147483647u;
+        }
+        return Math.Max(requested, oldCapacity + (oldCapacity >> 1));
+    }
+
+    /// <summary>
+    /// Moves the string to a grown heap block that keeps its first _Keep characters, followed by
+    /// _Count characters from _Ptr and a NUL.
+    /// </summary>
+    internal static unsafe std.de* stringGrowTo(std.de* self, uint _Keep, sbyte* _Ptr, uint _Count) {
+        uint oldCapacity = (uint)*(int*)((byte*)self + 20);
+        uint newCapacity = stringGrowth(self, _Keep + _Count);
+        sbyte* block = allocateChars((std.fe*)self, newCapacity + 1u);
+        copyChars(block, stringData(self), _Keep);
+        copyChars(block + _Keep, _Ptr, _Count);
+        *(block + _Keep + _Count) = 0;
+        if (oldCapacity >= 16u) {
+            deallocate((void*)*(int*)self, oldCapacity + 1u);
+        }
+        *(int*)self = (int)block;
+        *(int*)((byte*)self + 16) = (int)(_Keep + _Count);
+        *(int*)((byte*)self + 20) = (int)newCapacity;
+        return self;
+    }
+
+    internal static unsafe std.de* yx(std.de* self, sbyte* _Ptr, uint _Count) {
+        if (_Count > (uint)*(int*)((byte*)self + 20)) {
+            return stringGrowTo(self, 0u, _Ptr, _Count);
+        }
+        copyChars(stringData(self), _Ptr, _Count);
+        stringEos(self, _Count);
+        return self;
+    }
+
+    internal static unsafe std.de* aaa(std.de* self, sbyte* _Ptr, uint _Count) {
+        uint size = stringSize(self);
+        if (_Count > (uint)*(int*)((byte*)self + 20) - size) {
+            return stringGrowTo(self, size, _Ptr, _Count);
+        }
+        copyChars(stringData(self) + size, _Ptr, _Count);
+        stringEos(self, size + _Count);
+        return self;
+    }
+
+    internal static unsafe Point* adc(Point* _First, Point* _Last, Point* _Dest, std.fc* _Al) {
+        uint bytes = (uint)((byte*)_Last - (byte*)_First);
+        memmove((void*)_Dest, (void*)_First, bytes);
+        return (Point*)((byte*)_Dest + bytes);
+    }
+
+    internal static unsafe Point* afn(Point* _First, Point* _Last, Point* _Dest, std.fc* _Al) {
+        return adc(_First, _Last, _Dest, _Al);
+    }
+
+    internal static unsafe Color* agu(Color* _First, Color* _Last, Color* _Dest, std.fo* _Al) {
+        uint bytes = (uint)((byte*)_Last - (byte*)_First);
+        memmove((void*)_Dest, (void*)_First, bytes);
+        return (Color*)((byte*)_Dest + bytes);
+    }
+
+    internal static unsafe std.dm* afj(std.dm* _First, std.dm* _Last, std.dm* _Dest, std.fb* _Al) {
+        for (; _First != _Last; _First = (std.dm*)((byte*)_First + 12)) {
+            pathMoveConstruct(_Dest, _First);
+            _Dest = (std.dm*)((byte*)_Dest + 12);
+        }
+        return _Dest;
+    }
+
+    internal static unsafe std.dm* afl(std.dm* _Dest, uint _Count, std.fb* _Al) {
+        for (; _Count != 0u; --_Count) {
+            constructPathDefault(_Al, _Dest);
+            _Dest = (std.dm*)((byte*)_Dest + 12);
+        }
+        return _Dest;
+    }
+
+    internal static unsafe Point* afo(Point* _Dest, uint _Count, std.fc* _Al) {
+        for (; _Count != 0u; --_Count) {
+            constructPointDefault(_Al, _Dest);
+            _Dest = (Point*)((byte*)_Dest + 8);
+        }
+        return _Dest;
+    }
+
+    internal static unsafe Color* afr(Color* _Dest, uint _Count, std.fo* _Al) {
+        for (; _Count != 0u; --_Count) {
+            constructColorDefault(_Al, _Dest);
+            _Dest = (Color*)((byte*)_Dest + 3);
+        }
+        return _Dest;
+    }
+
+    /// <summary>
+    /// Grows to _Newsize past the capacity: a new block gets the new empty entries, then the old
+    /// ones moved in front of them, and the old block is freed.
+    /// </summary>
+    internal static unsafe void aex(std.bp* self, uint _Newsize, std._Value_init_tag* _Val) {
+        if (_Newsize > 357913941u) {
+            zn();
+        }
+        uint oldSize = pathCount(self);
+        uint newCapacity = pathGrowth(self, _Newsize);
+        std.dm* block = allocatePaths((std.fb*)self, newCapacity);
+        afl((std.dm*)((byte*)block + oldSize * 12u), _Newsize - oldSize, (std.fb*)self);
+        afj((std.dm*)*(int*)self, (std.dm*)*(int*)((byte*)self + 4), block, (std.fb*)self);
+        replaceBlock(self, block, _Newsize, newCapacity, 12u);
+    }
+
+    internal static unsafe void aey(std.dm* self, uint _Newsize, std._Value_init_tag* _Val) {
+        if (_Newsize > 536870911u) {
+            zn();
+        }
+        uint oldSize = pointCount(self);
+        uint newCapacity = pointGrowth(self, _Newsize);
+        Point* block = allocatePoints((std.fc*)self, newCapacity);
+        afo((Point*)((byte*)block + oldSize * 8u), _Newsize - oldSize, (std.fc*)self);
+        adc((Point*)*(int*)self, (Point*)*(int*)((byte*)self + 4), block, (std.fc*)self);
+        replaceBlock(self, block, _Newsize, newCapacity, 8u);
+    }
+
+    internal static unsafe void aez(std.bo* self, uint _Newsize, std._Value_init_tag* _Val) {
+        if (_Newsize > 1431655765u) {
+            zn();
+        }
+        uint oldSize = (uint)((*(int*)((byte*)self + 4) - *(int*)self) / 3);
+        uint newCapacity = colorGrowth(self, _Newsize);
+        Color* block = allocateColors((std.fo*)self, newCapacity);
+        afr((Color*)((byte*)block + oldSize * 3u), _Newsize - oldSize, (std.fo*)self);
+        agu((Color*)*(int*)self, (Color*)*(int*)((byte*)self + 4), block, (std.fo*)self);
+        replaceBlock(self, block, _Newsize, newCapacity, 3u);
+    }
+}
