@@ -2678,8 +2678,8 @@ internal partial class Module1 {
         }
         expCh = *s;
         // An 'e' or 'E' (101 or 69) is taken as the exponent marker, with an optional sign, even
-        // when no exponent digits follow.
-        if (expCh == 101 || expCh == 69) {
+        // when no exponent digits follow, unless an 'm' or 'x' follows it as in the units em and ex.
+        if ((expCh == 101 || expCh == 69) && *(s + 1) != 109 && *(s + 1) != 120) {
             if (length < last) {
                 *(it + length) = expCh;
                 length++;
