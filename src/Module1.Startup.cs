@@ -144,7 +144,7 @@ internal partial class Module1 {
 
     internal static unsafe void xi() {
         fixed (std.dn* shapes = &loadedShapes) {
-            destroyPathLists((std.bp*)*(int*)shapes, (std.bp*)*(int*)((byte*)shapes + 4));
+            shapesClear(shapes);
             replaceBlock(shapes, null, 0u, 0u, 12u);
         }
     }
@@ -152,12 +152,6 @@ internal partial class Module1 {
     internal static unsafe void xk() {
         fixed (std.bn* colors = &shapeColors) {
             zf(colors);
-        }
-    }
-
-    internal static unsafe void destroyPathLists(std.bp* _First, std.bp* _Last) {
-        for (; _First != _Last; _First = (std.bp*)((byte*)_First + 12)) {
-            zj(_First);
         }
     }
 

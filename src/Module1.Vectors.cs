@@ -267,4 +267,43 @@ internal partial class Module1 {
         agu((Color*)*(int*)self, (Color*)*(int*)((byte*)self + 4), block, (std.fo*)self);
         replaceBlock(self, block, _Newsize, newCapacity, 3u);
     }
+
+    /// <summary>
+    /// Moves the path list into the end of the shapes, growing like pathGrowth when full. value is
+    /// left empty.
+    /// </summary>
+    internal static unsafe void shapesPushBack(std.dn* self, std.bp* value) {
+        int last = *(int*)((byte*)self + 4);
+        if (last == *(int*)((byte*)self + 8)) {
+            uint count = pathListCount(self);
+            uint newCapacity = pathGrowth((std.bp*)self, count + 1u);
+            std.dm* block = allocatePaths((std.fb*)self, newCapacity);
+            afj((std.dm*)*(int*)self, (std.dm*)last, block, (std.fb*)self);
+            replaceBlock(self, block, count, newCapacity, 12u);
+            last = *(int*)((byte*)self + 4);
+        }
+        pathMoveConstruct((std.dm*)last, (std.dm*)value);
+        *(int*)((byte*)self + 4) = last + 12;
+    }
+
+    /// <summary>
+    /// Destroys each path list, then sets end back to begin. The capacity is kept.
+    /// </summary>
+    internal static unsafe void shapesClear(std.dn* self) {
+        for (int list = *(int*)self; list != *(int*)((byte*)self + 4); list += 12) {
+            zj((std.bp*)list);
+        }
+        *(int*)((byte*)self + 4) = *(int*)self;
+    }
+
+    /// <summary>
+    /// Frees a heap buffer and leaves the string empty.
+    /// </summary>
+    internal static unsafe void stringDestroy(std.de* self) {
+        uint capacity = (uint)*(int*)((byte*)self + 20);
+        if (capacity >= 16u) {
+            deallocate((void*)*(int*)self, capacity + 1u);
+        }
+        stringInit(self);
+    }
 }
