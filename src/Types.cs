@@ -180,13 +180,10 @@ internal struct NSVGimage { }
 [StructLayout(LayoutKind.Sequential, Size = 160)]
 internal struct NSVGshape { }
 /// <summary>
-/// value @0, units @4. Passed by value, so it has fields of its own.
+/// value @0, units @4; passed by value.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct NSVGcoordinate {
-    internal float value;
-    internal int units;
-}
+internal struct NSVGcoordinate { }
 
 /// <summary>
 /// A GCHandle kept in 4 bytes.

@@ -31,19 +31,13 @@ public unsafe class SvgTests {
     [Fact]
     public void CoordinatesConvertInEachUnit() {
         NSVGparser* p = newParser();
-        string[] texts = { "3", "3px", "72pt", "6pc", "25.4mm", "2.54cm", "1in", "50%" };
-        float[] expected = { 3f, 3f, 96f, 96f, 96f, 96f, 96f, 60f };
+        string[] texts = { "3", "3px", "72pt", "6pc", "25.4mm", "2.54cm", "1in", "50%", "2em", "2ex" };
+        float[] expected = { 3f, 3f, 96f, 96f, 96f, 96f, 96f, 60f, 20f, 10.4f };
         for (int i = 0; i < texts.Length; ++i) {
             fixed (byte* str = Encoding.ASCII.GetBytes(texts[i] + "\0")) {
                 Assert.Equal(expected[i], Module1.parseCoordinate(p, (sbyte*)str, 10f, 100f), 3);
             }
         }
-        NSVGcoordinate em;
-        *(float*)&em = 2f;
-        *(int*)((byte*)&em + 4) = 8;
-        Assert.Equal(20f, Module1.aiy(p, em, 0f, 0f), 3);
-        *(int*)((byte*)&em + 4) = 9;
-        Assert.Equal(10.4f, Module1.aiy(p, em, 0f, 0f), 3);
         Module1.deleteParser(p);
     }
 
