@@ -520,7 +520,6 @@ internal partial class Module1 {
         sbyte* s = null;
         sbyte* item = stackalloc sbyte[64];
         float* args = stackalloc float[10];
-        sbyte** one = stackalloc sbyte*[4];
         int count = 0, needed = 0, closed = 0;
         sbyte cmd = 0;
         float cpx = 0.0f, cpy = 0.0f, cpx2 = 0.0f, cpy2 = 0.0f;
@@ -529,10 +528,7 @@ internal partial class Module1 {
                 s = *(attr + i + 1);
             }
             else {
-                *one = *(attr + i);
-                *(one + 1) = *(attr + i + 1);
-                *(one + 2) = null;
-                parseAttribs(p, one);
+                parseAttr(p, *(attr + i), *(attr + i + 1));
             }
         }
         if (s == null) {

@@ -113,10 +113,8 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe NSVGcoordinate ajp(sbyte* str) {
         sbyte* number = stackalloc sbyte[64];
-        NSVGcoordinate coord;
-        *(int*)((byte*)&coord + 4) = parseUnits(parseNumber(str, number, 64));
-        *(float*)&coord = (float)numberValue(number);
-        return coord;
+        int units = parseUnits(parseNumber(str, number, 64));
+        return makeCoordinate((float)numberValue(number), units);
     }
 
     /// <summary>
