@@ -675,10 +675,7 @@ internal partial class Module1 {
         else if (sweep == 1 && da < 0.0f) {
             da += 2.0f * 3.14159265f;
         }
-        *t = cosrx;
-        *(t + 1) = sinrx;
-        *(t + 2) = -sinrx;
-        *(t + 3) = cosrx;
+        xformSetRotation(t, rotx);
         *(t + 4) = cx;
         *(t + 5) = cy;
         int pieces = (int)(Math.Abs(da) / (3.14159265f * 0.5f) + 0.999f);
@@ -1175,10 +1172,7 @@ internal partial class Module1 {
                 case "viewBox":
                     // viewMinx, viewMiny, viewWidth, viewHeight
                     for (int j = 0; j < 4; ++j) {
-                        while (*value != 0 && (isSpace(*value) != 0 || *value == 44)) {
-                            ++value;
-                        }
-                        value = parseNumber(value, number, 64);
+                        value = getNextPathItem(value, number);
                         *(float*)((byte*)p + 39968 + j * 4) = (float)numberValue(number);
                     }
                     break;
