@@ -151,7 +151,7 @@ internal partial class Module1 {
 
     internal static unsafe void xk() {
         fixed (std.bn* colors = &shapeColors) {
-            zf(colors);
+            uintTidy(colors);
         }
     }
 

@@ -26,7 +26,7 @@ internal partial class Module1 {
         *(int*)((byte*)self + 8) = (int)block + (int)(capacity * elementSize);
     }
 
-    internal static unsafe void xp(std.bn* self, uint* _Val) {
+    internal static unsafe void uintEmplaceBack(std.bn* self, uint* _Val) {
         int last = *(int*)((byte*)self + 4);
         if (last != *(int*)((byte*)self + 8)) {
             *(uint*)last = *_Val;
@@ -35,7 +35,7 @@ internal partial class Module1 {
         }
         uint oldSize = uintCount(self);
         if (oldSize == 1073741823u) {
-            zn();
+            throwVectorTooLong();
         }
         uint newCapacity = uintGrowth(self, oldSize + 1u);
         uint* block = allocateUints((std.fa*)self, newCapacity);
@@ -45,29 +45,29 @@ internal partial class Module1 {
         replaceBlock(self, block, oldSize + 1u, newCapacity, 4u);
     }
 
-    internal static unsafe void zf(std.bn* self) {
+    internal static unsafe void uintTidy(std.bn* self) {
         replaceBlock(self, null, 0u, 0u, 4u);
     }
 
-    internal static unsafe void zo(std.dm* self) {
+    internal static unsafe void pointsTidy(std.dm* self) {
         replaceBlock(self, null, 0u, 0u, 8u);
     }
 
-    internal static unsafe void zt(std.bo* self) {
+    internal static unsafe void colorsTidy(std.bo* self) {
         replaceBlock(self, null, 0u, 0u, 3u);
     }
 
-    internal static unsafe void zj(std.bp* self) {
+    internal static unsafe void pathsTidy(std.bp* self) {
         destroyPathRange((std.dm*)*(int*)self, (std.dm*)*(int*)((byte*)self + 4), (std.fb*)self);
         replaceBlock(self, null, 0u, 0u, 12u);
     }
 
-    internal static unsafe std.dm* yn(std.dm* self, std.dm* _Right) {
+    internal static unsafe std.dm* pointsCopyInit(std.dm* self, std.dm* _Right) {
         pointsInit(self);
         uint count = pointCount(_Right);
         if (count != 0u) {
             pointsBuy(self, count);
-            *(int*)((byte*)self + 4) = (int)adc((Point*)*(int*)_Right, (Point*)*(int*)((byte*)_Right + 4), (Point*)*(int*)self, (std.fc*)self);
+            *(int*)((byte*)self + 4) = (int)movePoints((Point*)*(int*)_Right, (Point*)*(int*)((byte*)_Right + 4), (Point*)*(int*)self, (std.fc*)self);
         }
         return self;
     }
@@ -76,27 +76,27 @@ internal partial class Module1 {
     /// Inserts a copy of value at _Whereptr when the vector is full: a grown block gets the new
     /// element, then the old ones moved around it, and the old block is freed.
     /// </summary>
-    internal static unsafe std.dm* abx(std.bp* self, uint _Whereptr, std.dm* value) {
+    internal static unsafe std.dm* pathsEmplaceReallocate(std.bp* self, uint _Whereptr, std.dm* value) {
         uint oldSize = pathCount(self);
         if (oldSize == 357913941u) {
-            zn();
+            throwVectorTooLong();
         }
         uint newCapacity = pathGrowth(self, oldSize + 1u);
         std.dm* block = allocatePaths((std.fb*)self, newCapacity);
         std.dm* first = (std.dm*)*(int*)self;
         std.dm* where = (std.dm*)_Whereptr;
         std.dm* newElement = (std.dm*)((byte*)block + ((byte*)where - (byte*)first));
-        yn(newElement, value);
-        afj(first, where, block, (std.fb*)self);
-        afj(where, (std.dm*)*(int*)((byte*)self + 4), (std.dm*)((byte*)newElement + 12), (std.fb*)self);
+        pointsCopyInit(newElement, value);
+        movePaths(first, where, block, (std.fb*)self);
+        movePaths(where, (std.dm*)*(int*)((byte*)self + 4), (std.dm*)((byte*)newElement + 12), (std.fb*)self);
         replaceBlock(self, block, oldSize + 1u, newCapacity, 12u);
         return newElement;
     }
 
-    internal static unsafe Point* acd(std.dm* self, uint _Whereptr, Point* value) {
+    internal static unsafe Point* pointsEmplaceReallocate(std.dm* self, uint _Whereptr, Point* value) {
         uint oldSize = pointCount(self);
         if (oldSize == 536870911u) {
-            zn();
+            throwVectorTooLong();
         }
         uint newCapacity = pointGrowth(self, oldSize + 1u);
         Point* block = allocatePoints((std.fc*)self, newCapacity);
@@ -104,8 +104,8 @@ internal partial class Module1 {
         Point* where = (Point*)_Whereptr;
         Point* newElement = (Point*)((byte*)block + ((byte*)where - (byte*)first));
         constructPoint((std.fc*)self, newElement, value);
-        adc(first, where, block, (std.fc*)self);
-        adc(where, (Point*)*(int*)((byte*)self + 4), (Point*)((byte*)newElement + 8), (std.fc*)self);
+        movePoints(first, where, block, (std.fc*)self);
+        movePoints(where, (Point*)*(int*)((byte*)self + 4), (Point*)((byte*)newElement + 8), (std.fc*)self);
         replaceBlock(self, block, oldSize + 1u, newCapacity, 8u);
         return newElement;
     }
@@ -113,18 +113,18 @@ internal partial class Module1 {
     /// <summary>
     /// Moves the points to a block of exactly _Newcapacity points.
     /// </summary>
-    internal static unsafe void zs(std.dm* self, uint _Newcapacity) {
+    internal static unsafe void pointsReallocate(std.dm* self, uint _Newcapacity) {
         uint count = pointCount(self);
         Point* block = allocatePoints((std.fc*)self, _Newcapacity);
-        adc((Point*)*(int*)self, (Point*)*(int*)((byte*)self + 4), block, (std.fc*)self);
+        movePoints((Point*)*(int*)self, (Point*)*(int*)((byte*)self + 4), block, (std.fc*)self);
         replaceBlock(self, block, count, _Newcapacity, 8u);
     }
 
-    internal static void zn() {
+    internal static void throwVectorTooLong() {
         throw new InvalidOperationException("vector too long");
     }
 
-    internal static void uv() {
+    internal static void throwBadArrayLength() {
         throw new OverflowException("bad array new length");
     }
 
@@ -161,7 +161,7 @@ internal partial class Module1 {
         return self;
     }
 
-    internal static unsafe std.de* yx(std.de* self, sbyte* _Ptr, uint _Count) {
+    internal static unsafe std.de* stringAssignChars(std.de* self, sbyte* _Ptr, uint _Count) {
         if (_Count > (uint)*(int*)((byte*)self + 20)) {
             return stringGrowTo(self, 0u, _Ptr, _Count);
         }
@@ -170,7 +170,7 @@ internal partial class Module1 {
         return self;
     }
 
-    internal static unsafe std.de* aaa(std.de* self, sbyte* _Ptr, uint _Count) {
+    internal static unsafe std.de* stringAppendChars(std.de* self, sbyte* _Ptr, uint _Count) {
         uint size = stringSize(self);
         if (_Count > (uint)*(int*)((byte*)self + 20) - size) {
             return stringGrowTo(self, size, _Ptr, _Count);
@@ -180,23 +180,23 @@ internal partial class Module1 {
         return self;
     }
 
-    internal static unsafe Point* adc(Point* _First, Point* _Last, Point* _Dest, std.fc* _Al) {
+    internal static unsafe Point* movePoints(Point* _First, Point* _Last, Point* _Dest, std.fc* _Al) {
         uint bytes = (uint)((byte*)_Last - (byte*)_First);
         memmove((void*)_Dest, (void*)_First, bytes);
         return (Point*)((byte*)_Dest + bytes);
     }
 
-    internal static unsafe Point* afn(Point* _First, Point* _Last, Point* _Dest, std.fc* _Al) {
-        return adc(_First, _Last, _Dest, _Al);
+    internal static unsafe Point* movePointsTo(Point* _First, Point* _Last, Point* _Dest, std.fc* _Al) {
+        return movePoints(_First, _Last, _Dest, _Al);
     }
 
-    internal static unsafe Color* agu(Color* _First, Color* _Last, Color* _Dest, std.fo* _Al) {
+    internal static unsafe Color* moveColors(Color* _First, Color* _Last, Color* _Dest, std.fo* _Al) {
         uint bytes = (uint)((byte*)_Last - (byte*)_First);
         memmove((void*)_Dest, (void*)_First, bytes);
         return (Color*)((byte*)_Dest + bytes);
     }
 
-    internal static unsafe std.dm* afj(std.dm* _First, std.dm* _Last, std.dm* _Dest, std.fb* _Al) {
+    internal static unsafe std.dm* movePaths(std.dm* _First, std.dm* _Last, std.dm* _Dest, std.fb* _Al) {
         for (; _First != _Last; _First = (std.dm*)((byte*)_First + 12)) {
             pathMoveConstruct(_Dest, _First);
             _Dest = (std.dm*)((byte*)_Dest + 12);
@@ -204,7 +204,7 @@ internal partial class Module1 {
         return _Dest;
     }
 
-    internal static unsafe std.dm* afl(std.dm* _Dest, uint _Count, std.fb* _Al) {
+    internal static unsafe std.dm* valueConstructPaths(std.dm* _Dest, uint _Count, std.fb* _Al) {
         for (; _Count != 0u; --_Count) {
             constructPathDefault(_Al, _Dest);
             _Dest = (std.dm*)((byte*)_Dest + 12);
@@ -212,7 +212,7 @@ internal partial class Module1 {
         return _Dest;
     }
 
-    internal static unsafe Point* afo(Point* _Dest, uint _Count, std.fc* _Al) {
+    internal static unsafe Point* valueConstructPoints(Point* _Dest, uint _Count, std.fc* _Al) {
         for (; _Count != 0u; --_Count) {
             constructPointDefault(_Al, _Dest);
             _Dest = (Point*)((byte*)_Dest + 8);
@@ -220,7 +220,7 @@ internal partial class Module1 {
         return _Dest;
     }
 
-    internal static unsafe Color* afr(Color* _Dest, uint _Count, std.fo* _Al) {
+    internal static unsafe Color* valueConstructColors(Color* _Dest, uint _Count, std.fo* _Al) {
         for (; _Count != 0u; --_Count) {
             constructColorDefault(_Al, _Dest);
             _Dest = (Color*)((byte*)_Dest + 3);
@@ -232,39 +232,39 @@ internal partial class Module1 {
     /// Grows to _Newsize past the capacity: a new block gets the new empty entries, then the old
     /// ones moved in front of them, and the old block is freed.
     /// </summary>
-    internal static unsafe void aex(std.bp* self, uint _Newsize, std._Value_init_tag* _Val) {
+    internal static unsafe void pathsResizeReallocate(std.bp* self, uint _Newsize, std._Value_init_tag* _Val) {
         if (_Newsize > 357913941u) {
-            zn();
+            throwVectorTooLong();
         }
         uint oldSize = pathCount(self);
         uint newCapacity = pathGrowth(self, _Newsize);
         std.dm* block = allocatePaths((std.fb*)self, newCapacity);
-        afl((std.dm*)((byte*)block + oldSize * 12u), _Newsize - oldSize, (std.fb*)self);
-        afj((std.dm*)*(int*)self, (std.dm*)*(int*)((byte*)self + 4), block, (std.fb*)self);
+        valueConstructPaths((std.dm*)((byte*)block + oldSize * 12u), _Newsize - oldSize, (std.fb*)self);
+        movePaths((std.dm*)*(int*)self, (std.dm*)*(int*)((byte*)self + 4), block, (std.fb*)self);
         replaceBlock(self, block, _Newsize, newCapacity, 12u);
     }
 
-    internal static unsafe void aey(std.dm* self, uint _Newsize, std._Value_init_tag* _Val) {
+    internal static unsafe void pointsResizeReallocate(std.dm* self, uint _Newsize, std._Value_init_tag* _Val) {
         if (_Newsize > 536870911u) {
-            zn();
+            throwVectorTooLong();
         }
         uint oldSize = pointCount(self);
         uint newCapacity = pointGrowth(self, _Newsize);
         Point* block = allocatePoints((std.fc*)self, newCapacity);
-        afo((Point*)((byte*)block + oldSize * 8u), _Newsize - oldSize, (std.fc*)self);
-        adc((Point*)*(int*)self, (Point*)*(int*)((byte*)self + 4), block, (std.fc*)self);
+        valueConstructPoints((Point*)((byte*)block + oldSize * 8u), _Newsize - oldSize, (std.fc*)self);
+        movePoints((Point*)*(int*)self, (Point*)*(int*)((byte*)self + 4), block, (std.fc*)self);
         replaceBlock(self, block, _Newsize, newCapacity, 8u);
     }
 
-    internal static unsafe void aez(std.bo* self, uint _Newsize, std._Value_init_tag* _Val) {
+    internal static unsafe void colorsResizeReallocate(std.bo* self, uint _Newsize, std._Value_init_tag* _Val) {
         if (_Newsize > 1431655765u) {
-            zn();
+            throwVectorTooLong();
         }
         uint oldSize = (uint)((*(int*)((byte*)self + 4) - *(int*)self) / 3);
         uint newCapacity = colorGrowth(self, _Newsize);
         Color* block = allocateColors((std.fo*)self, newCapacity);
-        afr((Color*)((byte*)block + oldSize * 3u), _Newsize - oldSize, (std.fo*)self);
-        agu((Color*)*(int*)self, (Color*)*(int*)((byte*)self + 4), block, (std.fo*)self);
+        valueConstructColors((Color*)((byte*)block + oldSize * 3u), _Newsize - oldSize, (std.fo*)self);
+        moveColors((Color*)*(int*)self, (Color*)*(int*)((byte*)self + 4), block, (std.fo*)self);
         replaceBlock(self, block, _Newsize, newCapacity, 3u);
     }
 
@@ -278,7 +278,7 @@ internal partial class Module1 {
             uint count = pathListCount(self);
             uint newCapacity = pathGrowth((std.bp*)self, count + 1u);
             std.dm* block = allocatePaths((std.fb*)self, newCapacity);
-            afj((std.dm*)*(int*)self, (std.dm*)last, block, (std.fb*)self);
+            movePaths((std.dm*)*(int*)self, (std.dm*)last, block, (std.fb*)self);
             replaceBlock(self, block, count, newCapacity, 12u);
             last = *(int*)((byte*)self + 4);
         }
@@ -291,7 +291,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void shapesClear(std.dn* self) {
         for (int list = *(int*)self; list != *(int*)((byte*)self + 4); list += 12) {
-            zj((std.bp*)list);
+            pathsTidy((std.bp*)list);
         }
         *(int*)((byte*)self + 4) = *(int*)self;
     }

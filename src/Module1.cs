@@ -627,11 +627,11 @@ internal partial class Module1 {
     }
 
     internal static unsafe void uintPushBack(std.bn* self, uint* _Val) {
-        xp(self, _Val);
+        uintEmplaceBack(self, _Val);
     }
 
     internal static unsafe void uintDestroy(std.bn* self) {
-        zf(self);
+        uintTidy(self);
     }
 
     internal static unsafe std.bn* uintVectorInit(std.bn* self) {
@@ -665,7 +665,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Destroys each 12-byte entry with zo, then sets end back to begin. The capacity is kept.
+    /// Destroys each 12-byte entry with pointsTidy, then sets end back to begin. The capacity is kept.
     /// </summary>
     internal static unsafe void pathsClear(std.bp* self) {
         std.dm* current;
@@ -673,7 +673,7 @@ internal partial class Module1 {
         current = (std.dm*)*(int*)self;
         if (current != last) {
             do {
-                zo(current);
+                pointsTidy(current);
                 current = (std.dm*)((byte*)current + 12);
             }
             while (current != last);
@@ -687,7 +687,7 @@ internal partial class Module1 {
 
     /// <summary>
     /// While end differs from the capacity pointer the value is constructed in place and end moves
-    /// by 12 bytes. Otherwise abx handles the full case.
+    /// by 12 bytes. Otherwise pathsEmplaceReallocate handles the full case.
     /// </summary>
     internal static unsafe void pathsEmplaceBack(std.bp* self, std.dm* value) {
         std.dm** lastSlot;
@@ -696,11 +696,11 @@ internal partial class Module1 {
         last = (uint)*(int*)lastField;
         if ((int)last != *(int*)((byte*)self + 8)) {
             lastSlot = (std.dm**)lastField;
-            yn((std.dm*)*(int*)lastSlot, value);
+            pointsCopyInit((std.dm*)*(int*)lastSlot, value);
             *(int*)lastSlot = *(int*)lastSlot + 12;
         }
         else {
-            abx(self, last, value);
+            pathsEmplaceReallocate(self, last, value);
         }
     }
 
@@ -708,12 +708,12 @@ internal partial class Module1 {
     /// Has no capacity check, so the caller must guarantee a free slot.
     /// </summary>
     internal static unsafe void pathsEmplaceBackUnchecked(std.bp* self, std.dm* value) {
-        yn((std.dm*)*(int*)((byte*)self + 4), value);
+        pointsCopyInit((std.dm*)*(int*)((byte*)self + 4), value);
         *(int*)((byte*)self + 4) = *(int*)((byte*)self + 4) + 12;
     }
 
     internal static unsafe void pathsDestroy(std.bp* self) {
-        zj(self);
+        pathsTidy(self);
     }
 
     internal static unsafe std.bp* pathsInit(std.bp* self) {
@@ -744,12 +744,12 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void pointsReserve(std.dm* self, uint _Newcapacity) {
         if (_Newcapacity > (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 3)) {
-            // Counts above 536870911 points would overflow the byte size, so zn is called before
-            // zs.
+            // Counts above 536870911 points would overflow the byte size, so throwVectorTooLong is called before
+            // pointsReallocate.
             if (_Newcapacity > 536870911u) {
-                zn();
+                throwVectorTooLong();
             }
-            zs(self, _Newcapacity);
+            pointsReallocate(self, _Newcapacity);
         }
     }
 
@@ -758,7 +758,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Copies the 8-byte point into the spare slot when one exists. Otherwise acd handles the full
+    /// Copies the 8-byte point into the spare slot when one exists. Otherwise pointsEmplaceReallocate handles the full
     /// case.
     /// </summary>
     internal static unsafe void pointsEmplaceBack(std.dm* self, Point* value) {
@@ -777,7 +777,7 @@ internal partial class Module1 {
             *(int*)lastSlot = lastValue + 8;
         }
         else {
-            acd(self, last, value);
+            pointsEmplaceReallocate(self, last, value);
         }
     }
 
@@ -794,7 +794,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void pointsDestroy(std.dm* self) {
-        zo(self);
+        pointsTidy(self);
     }
 
     internal static unsafe std.dm* pointsInit(std.dm* self) {
@@ -813,7 +813,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void colorsDestroy(std.bo* self) {
-        zt(self);
+        colorsTidy(self);
     }
 
     internal static unsafe std.bo* colorsInit(std.bo* self) {
@@ -878,7 +878,7 @@ internal partial class Module1 {
             while (*end != 0);
         }
         int length = (int)(end - _Ptr);
-        return yx(self, _Ptr, (uint)length);
+        return stringAssignChars(self, _Ptr, (uint)length);
     }
 
     /// <summary>
@@ -897,7 +897,7 @@ internal partial class Module1 {
         if ((byte)large != 0) {
             data = (sbyte*)*(int*)_Right;
         }
-        return yx(self, data, (uint)*(int*)((byte*)_Right + 16));
+        return stringAssignChars(self, data, (uint)*(int*)((byte*)_Right + 16));
     }
 
     internal static unsafe std.de* stringAssignOperator(std.de* self, sbyte* _Ptr) {
@@ -909,7 +909,7 @@ internal partial class Module1 {
             while (*end != 0);
         }
         int length = (int)(end - _Ptr);
-        return yx(self, _Ptr, (uint)length);
+        return stringAssignChars(self, _Ptr, (uint)length);
     }
 
     internal static unsafe std.de* stringAssignOperator(std.de* self, std.de* _Right) {
@@ -924,7 +924,7 @@ internal partial class Module1 {
         if ((byte)large != 0) {
             data = (sbyte*)*(int*)_Right;
         }
-        return yx(self, data, (uint)*(int*)((byte*)_Right + 16));
+        return stringAssignChars(self, data, (uint)*(int*)((byte*)_Right + 16));
     }
 
     internal static unsafe void stringOrphanAll(std.eu* self) {
@@ -954,7 +954,7 @@ internal partial class Module1 {
         std.dm* current = _First;
         if (_First != _Last) {
             do {
-                zo(current);
+                pointsTidy(current);
                 current = (std.dm*)((byte*)current + 12);
             }
             while (current != _Last);
@@ -1029,7 +1029,7 @@ internal partial class Module1 {
             while (*end != 0);
         }
         int length = (int)(end - _Ptr);
-        return aaa(self, _Ptr, (uint)length);
+        return stringAppendChars(self, _Ptr, (uint)length);
     }
 
     internal static unsafe void bxtyDestroy(std.ey._Bxty* self) {
@@ -1108,7 +1108,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void pointsMove(std.dm* self, Point* _First, Point* _Last, Point* _Dest) {
-        adc(_First, _Last, _Dest, (std.fc*)self);
+        movePoints(_First, _Last, _Dest, (std.fc*)self);
     }
 
     internal static unsafe uint pointAllocatorMaxSize(std.fc* allocator) {
@@ -1121,7 +1121,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe Point* allocatePoints(std.fc* allocator, uint _Count) {
         if (_Count > 536870911u) {
-            uv();
+            throwBadArrayLength();
         }
         uint bytes = _Count * 8u;
         void* block;
@@ -1202,7 +1202,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void pointsMoveIfNoexcept(std.dm* self, Point* _First, Point* _Last, Point* _Dest, std.ce tag) {
-        adc(_First, _Last, _Dest, (std.fc*)self);
+        movePoints(_First, _Last, _Dest, (std.fc*)self);
     }
 
     internal static unsafe std.fo* colorAllocatorFromPair(std.fv* self) {
@@ -1286,8 +1286,8 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Shrinking destroys the trailing 12-byte entries with zo before moving end back. Growing past
-    /// capacity goes to aex, and growing within capacity value-constructs the new entries with afl.
+    /// Shrinking destroys the trailing 12-byte entries with pointsTidy before moving end back. Growing past
+    /// capacity goes to pathsResizeReallocate, and growing within capacity value-constructs the new entries with valueConstructPaths.
     /// </summary>
     internal static unsafe void pathsResize(std.bp* self, uint _Newsize, std._Value_init_tag* _Val) {
         std.dm* current, newLast;
@@ -1302,7 +1302,7 @@ internal partial class Module1 {
             current = newLast;
             if (newLast != oldLast) {
                 do {
-                    zo(current);
+                    pointsTidy(current);
                     current = (std.dm*)((byte*)current + 12);
                 }
                 while (current != oldLast);
@@ -1311,12 +1311,12 @@ internal partial class Module1 {
         }
         else if (_Newsize > oldSize) {
             if (_Newsize > (uint)((*(int*)((byte*)self + 8) - first) / 12)) {
-                aex(self, _Newsize, _Val);
+                pathsResizeReallocate(self, _Newsize, _Val);
             }
             else {
                 std.dm* end = (std.dm*)last;
                 std._Value_init_tag tag = *_Val;
-                *(int*)((byte*)self + 4) = (int)afl(end, _Newsize - oldSize, (std.fb*)self);
+                *(int*)((byte*)self + 4) = (int)valueConstructPaths(end, _Newsize - oldSize, (std.fb*)self);
             }
         }
     }
@@ -1330,7 +1330,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void constructPath(std.fb* allocator, std.dm* _Ptr, std.dm* value) {
-        yn(_Ptr, value);
+        pointsCopyInit(_Ptr, value);
     }
 
     internal static unsafe std.fl* initPathPair(std.fl* self, std._Zero_then_variadic_args_t tag) {
@@ -1355,12 +1355,12 @@ internal partial class Module1 {
         }
         else if (_Newsize > oldSize) {
             if (_Newsize > (uint)(*(int*)((byte*)self + 8) - first >> 3)) {
-                aey(self, _Newsize, _Val);
+                pointsResizeReallocate(self, _Newsize, _Val);
             }
             else {
                 Point* end = (Point*)last;
                 std._Value_init_tag tag = *_Val;
-                *(int*)((byte*)self + 4) = (int)afo(end, _Newsize - oldSize, (std.fc*)self);
+                *(int*)((byte*)self + 4) = (int)valueConstructPoints(end, _Newsize - oldSize, (std.fc*)self);
             }
         }
     }
@@ -1399,12 +1399,12 @@ internal partial class Module1 {
         }
         else if (_Newsize > oldSize) {
             if (_Newsize > (uint)((*(int*)((byte*)self + 8) - first) / 3)) {
-                aez(self, _Newsize, _Val);
+                colorsResizeReallocate(self, _Newsize, _Val);
             }
             else {
                 Color* end = (Color*)last;
                 std._Value_init_tag tag = *_Val;
-                *(int*)((byte*)self + 4) = (int)afr(end, _Newsize - oldSize, (std.fo*)self);
+                *(int*)((byte*)self + 4) = (int)valueConstructColors(end, _Newsize - oldSize, (std.fo*)self);
             }
         }
     }
@@ -1441,7 +1441,7 @@ internal partial class Module1 {
     internal static unsafe void destroyPathRange(std.dm* _First, std.dm* _Last, std.fb* _Al) {
         if (_First != _Last) {
             do {
-                zo(_First);
+                pointsTidy(_First);
                 _First = (std.dm*)((byte*)_First + 12);
             }
             while (_First != _Last);
@@ -1464,7 +1464,7 @@ internal partial class Module1 {
 
     internal static uint pointByteCount(uint _Count) {
         if (_Count > 536870911u) {
-            uv();
+            throwBadArrayLength();
         }
         return _Count << 3;
     }
@@ -1574,7 +1574,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe uint* allocateUints(std.fa* allocator, uint _Count) {
         if (_Count > 1073741823u) {
-            uv();
+            throwBadArrayLength();
         }
         uint bytes = _Count * 4u;
         void* block;
@@ -1623,15 +1623,15 @@ internal partial class Module1 {
     }
 
     internal static unsafe void pathsMove(std.bp* self, std.dm* _First, std.dm* _Last, std.dm* _Dest) {
-        afj(_First, _Last, _Dest, (std.fb*)self);
+        movePaths(_First, _Last, _Dest, (std.fb*)self);
     }
 
     internal static unsafe std.dm* pathsMoveResult(std.bp* self, std.dm* _First, std.dm* _Last, std.dm* _Dest) {
-        return afj(_First, _Last, _Dest, (std.fb*)self);
+        return movePaths(_First, _Last, _Dest, (std.fb*)self);
     }
 
     internal static unsafe std.dm* pathsValueConstruct(std.bp* self, std.dm* _Dest, uint _Count, std._Value_init_tag tag) {
-        return afl(_Dest, _Count, (std.fb*)self);
+        return valueConstructPaths(_Dest, _Count, (std.fb*)self);
     }
 
     internal static unsafe uint pathMaxSize(std.bp* self) {
@@ -1643,7 +1643,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe std.dm* allocatePaths(std.fb* allocator, uint _Count) {
         if (_Count > 357913941u) {
-            uv();
+            throwBadArrayLength();
         }
         uint bytes = _Count * 12u;
         void* block;
@@ -1692,11 +1692,11 @@ internal partial class Module1 {
     }
 
     internal static unsafe Point* pointsMoveResult(std.dm* self, Point* _First, Point* _Last, Point* _Dest) {
-        return afn(_First, _Last, _Dest, (std.fc*)self);
+        return movePointsTo(_First, _Last, _Dest, (std.fc*)self);
     }
 
     internal static unsafe Point* pointsValueConstruct(std.dm* self, Point* _Dest, uint _Count, std._Value_init_tag tag) {
-        return afo(_Dest, _Count, (std.fc*)self);
+        return valueConstructPoints(_Dest, _Count, (std.fc*)self);
     }
 
     internal static unsafe std.fc* pointAllocatorSelf(std.fc* self) {
@@ -1714,7 +1714,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe Color* colorsValueConstruct(std.bo* self, Color* _Dest, uint _Count, std._Value_init_tag tag) {
-        return afr(_Dest, _Count, (std.fo*)self);
+        return valueConstructColors(_Dest, _Count, (std.fo*)self);
     }
 
     internal static unsafe std.fo* colorAllocatorSelf(std.fo* self) {
@@ -1726,12 +1726,12 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// zo runs only when the owned pointer is non-null.
+    /// pointsTidy runs only when the owned pointer is non-null.
     /// </summary>
     internal static unsafe void releaseOwnedPath(std.gl* self) {
         uint owned = (uint)*(int*)self;
         if (owned != 0u) {
-            zo((std.dm*)owned);
+            pointsTidy((std.dm*)owned);
         }
     }
 
@@ -1756,7 +1756,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void pathsMoveIfNoexcept(std.bp* self, std.dm* _First, std.dm* _Last, std.dm* _Dest, std.bv tag) {
-        afj(_First, _Last, _Dest, (std.fb*)self);
+        movePaths(_First, _Last, _Dest, (std.fb*)self);
     }
 
     internal static unsafe uint pathCapacity(std.bp* self) {
@@ -1799,7 +1799,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void destroyPath(std.fb* allocator, std.dm* _Ptr) {
-        zo(_Ptr);
+        pointsTidy(_Ptr);
     }
 
     internal static unsafe sbyte** forwardCharPointer(sbyte** _Val) {
@@ -1819,10 +1819,10 @@ internal partial class Module1 {
         uint raw;
         void* aligned;
         uint total = _Bytes + 35u;
-        // A sum that is not larger than _Bytes means the 32-bit addition wrapped, so uv is called
+        // A sum that is not larger than _Bytes means the 32-bit addition wrapped, so throwBadArrayLength is called
         // instead of allocating.
         if (total <= _Bytes) {
-            uv();
+            throwBadArrayLength();
         }
         raw = (uint)@new(total);
         if (raw != 0u) {
@@ -1859,7 +1859,7 @@ internal partial class Module1 {
 
     internal static uint uintByteCount(uint _Count) {
         if (_Count > 1073741823u) {
-            uv();
+            throwBadArrayLength();
         }
         return _Count << 2;
     }
@@ -1870,7 +1870,7 @@ internal partial class Module1 {
 
     internal static uint pathByteCount(uint _Count) {
         if (_Count > 357913941u) {
-            uv();
+            throwBadArrayLength();
         }
         return _Count * 12u;
     }
@@ -1883,14 +1883,14 @@ internal partial class Module1 {
     }
 
     internal static unsafe Point* pointsUninitializedMove(std.dm* self, Point* _First, Point* _Last, Point* _Dest) {
-        return adc(_First, _Last, _Dest, (std.fc*)self);
+        return movePoints(_First, _Last, _Dest, (std.fc*)self);
     }
 
     /// <summary>
-    /// zo always runs. The 12-byte block itself is deleted only when bit 0 of flags is set.
+    /// pointsTidy always runs. The 12-byte block itself is deleted only when bit 0 of flags is set.
     /// </summary>
     internal static unsafe void* pathDeletingDestructor(std.dm* self, uint flags) {
-        zo(self);
+        pointsTidy(self);
         if ((flags & 1u) != 0u) {
             delete((void*)self, 12u);
         }
@@ -1932,7 +1932,7 @@ internal partial class Module1 {
         current = (std.dm*)*(int*)self;
         if (current != last) {
             do {
-                zo(current);
+                pointsTidy(current);
                 current = (std.dm*)((byte*)current + 12);
             }
             while (current != last);
@@ -1968,7 +1968,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void colorsMove(std.bo* self, Color* _First, Color* _Last, Color* _Dest) {
-        agu(_First, _Last, _Dest, (std.fo*)self);
+        moveColors(_First, _Last, _Dest, (std.fo*)self);
     }
 
     internal static unsafe uint colorMaxSize(std.bo* self) {
@@ -1980,7 +1980,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe Color* allocateColors(std.fo* allocator, uint _Count) {
         if (_Count > 1431655765u) {
-            uv();
+            throwBadArrayLength();
         }
         uint bytes = _Count * 3u;
         void* block;
@@ -2001,7 +2001,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void colorsMoveIfNoexcept(std.bo* self, Color* _First, Color* _Last, Color* _Dest, std.bv tag) {
-        agu(_First, _Last, _Dest, (std.fo*)self);
+        moveColors(_First, _Last, _Dest, (std.fo*)self);
     }
 
     internal static unsafe uint colorCapacity(std.bo* self) {
@@ -2084,7 +2084,7 @@ internal partial class Module1 {
 
     internal static uint colorByteCount(uint _Count) {
         if (_Count > 1431655765u) {
-            uv();
+            throwBadArrayLength();
         }
         return _Count * 3u;
     }
