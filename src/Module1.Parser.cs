@@ -608,7 +608,7 @@ internal partial class Module1 {
                         addPath(p, 1);
                     }
                     resetPath(p);
-                    ain(p, cpx, cpy);
+                    moveTo(p, cpx, cpy);
                     closed = 0;
                 }
             }
@@ -639,7 +639,7 @@ internal partial class Module1 {
         }
         float dx = x1 - x2, dy = y1 - y2;
         if (vmag(dx, dy) < 1e-6f || rx < 1e-6f || ry < 1e-6f) {
-            aio(p, x2, y2);
+            lineTo(p, x2, y2);
             *cpx = x2;
             *cpy = y2;
             return;
@@ -760,7 +760,7 @@ internal partial class Module1 {
             return;
         }
         if (closed != 0) {
-            aio(p, *(float*)*(int*)((byte*)p + 39940), *((float*)*(int*)((byte*)p + 39940) + 1));
+            lineTo(p, *(float*)*(int*)((byte*)p + 39940), *((float*)*(int*)((byte*)p + 39940) + 1));
         }
         int count = *(int*)((byte*)p + 39944);
         float* pts = (float*)*(int*)((byte*)p + 39940);
@@ -906,19 +906,19 @@ internal partial class Module1 {
         }
         float sl = sqrtf(sw * sw + sh * sh) / sqrtf(2.0f);
         if (*(data + 128) == 2) {
-            float x1 = aiy(p, *(NSVGcoordinate*)(data + 132), ox, sw);
-            float y1 = aiy(p, *(NSVGcoordinate*)(data + 140), oy, sh);
-            float x2 = aiy(p, *(NSVGcoordinate*)(data + 148), ox, sw);
-            float y2 = aiy(p, *(NSVGcoordinate*)(data + 156), oy, sh);
+            float x1 = convertToPixels(p, *(NSVGcoordinate*)(data + 132), ox, sw);
+            float y1 = convertToPixels(p, *(NSVGcoordinate*)(data + 140), oy, sh);
+            float x2 = convertToPixels(p, *(NSVGcoordinate*)(data + 148), ox, sw);
+            float y2 = convertToPixels(p, *(NSVGcoordinate*)(data + 156), oy, sh);
             float* line = stackalloc float[6] { y2 - y1, -(x2 - x1), x2 - x1, y2 - y1, x1, y1 };
             memmove((void*)grad, (void*)line, 24u);
         }
         else {
-            float cx = aiy(p, *(NSVGcoordinate*)(data + 132), ox, sw);
-            float cy = aiy(p, *(NSVGcoordinate*)(data + 140), oy, sh);
-            float r = aiy(p, *(NSVGcoordinate*)(data + 148), 0.0f, sl);
-            float fx = aiy(p, *(NSVGcoordinate*)(data + 156), ox, sw);
-            float fy = aiy(p, *(NSVGcoordinate*)(data + 164), oy, sh);
+            float cx = convertToPixels(p, *(NSVGcoordinate*)(data + 132), ox, sw);
+            float cy = convertToPixels(p, *(NSVGcoordinate*)(data + 140), oy, sh);
+            float r = convertToPixels(p, *(NSVGcoordinate*)(data + 148), 0.0f, sl);
+            float fx = convertToPixels(p, *(NSVGcoordinate*)(data + 156), ox, sw);
+            float fy = convertToPixels(p, *(NSVGcoordinate*)(data + 164), oy, sh);
             float* circle = stackalloc float[6] { r, 0.0f, 0.0f, r, cx, cy };
             memmove((void*)grad, (void*)circle, 24u);
             *(float*)(grad + 28) = fx / r;
@@ -966,7 +966,7 @@ internal partial class Module1 {
             // The offset of each coordinate: x1, y1, x2, y2 or cx, cy, r, fx, fy.
             int offset = Array.IndexOf(type == 2 ? new[] { "x1", "y1", "x2", "y2" } : new[] { "cx", "cy", "r", "fx", "fy" }, name);
             if (offset >= 0) {
-                *(NSVGcoordinate*)(grad + 132 + offset * 8) = ajp(value);
+                *(NSVGcoordinate*)(grad + 132 + offset * 8) = parseCoordinateRaw(value);
                 hasFx |= name == "fx";
                 hasFy |= name == "fy";
             }
@@ -1084,8 +1084,8 @@ internal partial class Module1 {
                 addEllipsePath(p, x, y, rx, ry);
                 break;
             case "line":
-                ain(p, x, y);
-                aio(p, x2, y2);
+                moveTo(p, x, y);
+                lineTo(p, x2, y2);
                 closed = 0;
                 break;
             default:
@@ -1102,28 +1102,28 @@ internal partial class Module1 {
 
     internal static unsafe void addRectPath(NSVGparser* p, float x, float y, float w, float h, float rx, float ry) {
         if (rx < 0.00001f || ry < 0.0001f) {
-            ain(p, x, y);
-            aio(p, x + w, y);
-            aio(p, x + w, y + h);
-            aio(p, x, y + h);
+            moveTo(p, x, y);
+            lineTo(p, x + w, y);
+            lineTo(p, x + w, y + h);
+            lineTo(p, x, y + h);
             return;
         }
         // Each rounded corner is a quarter ellipse; 0.5522847493 places its controls.
         float kx = rx * (1.0f - 0.5522847493f), ky = ry * (1.0f - 0.5522847493f);
-        ain(p, x + rx, y);
-        aio(p, x + w - rx, y);
+        moveTo(p, x + rx, y);
+        lineTo(p, x + w - rx, y);
         addCubicBezier(p, x + w - kx, y, x + w, y + ky, x + w, y + ry);
-        aio(p, x + w, y + h - ry);
+        lineTo(p, x + w, y + h - ry);
         addCubicBezier(p, x + w, y + h - ky, x + w - kx, y + h, x + w - rx, y + h);
-        aio(p, x + rx, y + h);
+        lineTo(p, x + rx, y + h);
         addCubicBezier(p, x + kx, y + h, x, y + h - ky, x, y + h - ry);
-        aio(p, x, y + ry);
+        lineTo(p, x, y + ry);
         addCubicBezier(p, x, y + ky, x + kx, y, x + rx, y);
     }
 
     internal static unsafe void addEllipsePath(NSVGparser* p, float cx, float cy, float rx, float ry) {
         float kx = rx * 0.5522847493f, ky = ry * 0.5522847493f;
-        ain(p, cx + rx, cy);
+        moveTo(p, cx + rx, cy);
         addCubicBezier(p, cx + rx, cy + ky, cx + kx, cy + ry, cx, cy + ry);
         addCubicBezier(p, cx - kx, cy + ry, cx - rx, cy + ky, cx - rx, cy);
         addCubicBezier(p, cx - rx, cy - ky, cx - kx, cy - ry, cx, cy - ry);
@@ -1142,10 +1142,10 @@ internal partial class Module1 {
             *(args + count++) = (float)numberValue(item);
             if (count == 2) {
                 if (pairs++ == 0) {
-                    ain(p, *args, *(args + 1));
+                    moveTo(p, *args, *(args + 1));
                 }
                 else {
-                    aio(p, *args, *(args + 1));
+                    lineTo(p, *args, *(args + 1));
                 }
                 count = 0;
             }
@@ -1230,7 +1230,7 @@ internal partial class Module1 {
         float tx = -*view, ty = -*(view + 1);
         float sx = *(view + 2) > 0.0f ? *(float*)image / *(view + 2) : 0.0f;
         float sy = *(view + 3) > 0.0f ? *(float*)(image + 4) / *(view + 3) : 0.0f;
-        float us = 1.0f / aiy(p, makeCoordinate(1.0f, parseUnits(units)), 0.0f, 1.0f);
+        float us = 1.0f / convertToPixels(p, makeCoordinate(1.0f, parseUnits(units)), 0.0f, 1.0f);
         int alignType = *(int*)((byte*)p + 39992);
         if (alignType != 0) {
             sx = sy = alignType == 1 ? Math.Min(sx, sy) : Math.Max(sx, sy);

@@ -6,7 +6,7 @@ internal partial class Module1 {
     /// Appends (x, y) to the parser's points (pts @39940, npts @39944), doubling the capacity (cpts
     /// @39948) from 8 when it is full.
     /// </summary>
-    internal static unsafe void aim(NSVGparser* p, float x, float y) {
+    internal static unsafe void addPoint(NSVGparser* p, float x, float y) {
         int count = *(int*)((byte*)p + 39944);
         int capacity = *(int*)((byte*)p + 39948);
         if (count + 1 > capacity) {
@@ -23,7 +23,7 @@ internal partial class Module1 {
     /// <summary>
     /// A move replaces the last point, so moves in a row leave only the last one.
     /// </summary>
-    internal static unsafe void ain(NSVGparser* p, float x, float y) {
+    internal static unsafe void moveTo(NSVGparser* p, float x, float y) {
         int count = *(int*)((byte*)p + 39944);
         if (count > 0) {
             float* last = (float*)*(int*)((byte*)p + 39940) + (count - 1) * 2;
@@ -31,14 +31,14 @@ internal partial class Module1 {
             *(last + 1) = y;
         }
         else {
-            aim(p, x, y);
+            addPoint(p, x, y);
         }
     }
 
     /// <summary>
     /// A line from the last point, as a cubic segment with its controls at a third and two thirds.
     /// </summary>
-    internal static unsafe void aio(NSVGparser* p, float x, float y) {
+    internal static unsafe void lineTo(NSVGparser* p, float x, float y) {
         int count = *(int*)((byte*)p + 39944);
         if (count > 0) {
             float* last = (float*)*(int*)((byte*)p + 39940) + (count - 1) * 2;
@@ -46,16 +46,16 @@ internal partial class Module1 {
             float py = *(last + 1);
             float dx = x - px;
             float dy = y - py;
-            aim(p, px + dx / 3.0f, py + dy / 3.0f);
-            aim(p, x - dx / 3.0f, y - dy / 3.0f);
-            aim(p, x, y);
+            addPoint(p, px + dx / 3.0f, py + dy / 3.0f);
+            addPoint(p, x - dx / 3.0f, y - dy / 3.0f);
+            addPoint(p, x, y);
         }
     }
 
     /// <summary>
     /// "#rgb" or "#rrggbb"; each digit of the short form stands for two.
     /// </summary>
-    internal static unsafe uint aji(sbyte* str) {
+    internal static unsafe uint parseColorHex(sbyte* str) {
         sbyte* end;
         uint c = (uint)strtol(str + 1, &end, 16);
         if (end - (str + 1) == 3) {
@@ -68,7 +68,7 @@ internal partial class Module1 {
     /// <summary>
     /// "rgb(r, g, b)" with numbers, or with percentages of 255.
     /// </summary>
-    internal static unsafe uint ajj(sbyte* str) {
+    internal static unsafe uint parseColorRGB(sbyte* str) {
         sbyte* number = stackalloc sbyte[64];
         uint c = 0u;
         str += 4;
@@ -90,7 +90,7 @@ internal partial class Module1 {
     /// <summary>
     /// A colour name; a name that is not known gives grey 128.
     /// </summary>
-    internal static unsafe uint ajk(sbyte* str) {
+    internal static unsafe uint parseColorName(sbyte* str) {
         System.Drawing.Color named = System.Drawing.Color.FromName(new string(str));
         if (!named.IsKnownColor || named.IsSystemColor) {
             return 128u | 128u << 8 | 128u << 16;
@@ -111,7 +111,7 @@ internal partial class Module1 {
     /// <summary>
     /// A number and its units: value @0, units @4.
     /// </summary>
-    internal static unsafe NSVGcoordinate ajp(sbyte* str) {
+    internal static unsafe NSVGcoordinate parseCoordinateRaw(sbyte* str) {
         sbyte* number = stackalloc sbyte[64];
         int units = parseUnits(parseNumber(str, number, 64));
         return makeCoordinate((float)numberValue(number), units);
@@ -120,7 +120,7 @@ internal partial class Module1 {
     /// <summary>
     /// The coordinate in pixels, at the parser's dpi (@39996) and the current font size (@292).
     /// </summary>
-    internal static unsafe float aiy(NSVGparser* p, NSVGcoordinate c, float orig, float length) {
+    internal static unsafe float convertToPixels(NSVGparser* p, NSVGcoordinate c, float orig, float length) {
         float value = *(float*)&c;
         float dpi = *(float*)((byte*)p + 39996);
         switch (*(int*)((byte*)&c + 4)) {

@@ -457,7 +457,7 @@ internal partial class Module1 {
         // points.
         if (8 < (*(int*)((byte*)path + 4) - first & -8)) {
             do {
-                wn((Point*)(index * 8 + first - 8), (Point*)(index * 8 + first), c, data, w, h);
+                drawLine((Point*)(index * 8 + first - 8), (Point*)(index * 8 + first), c, data, w, h);
                 ++index;
                 first = *(int*)path;
             }
@@ -2516,9 +2516,9 @@ internal partial class Module1 {
     }
 
     internal static unsafe void addCubicBezier(NSVGparser* p, float cpx1, float cpy1, float cpx2, float cpy2, float x, float y) {
-        aim(p, cpx1, cpy1);
-        aim(p, cpx2, cpy2);
-        aim(p, x, y);
+        addPoint(p, cpx1, cpy1);
+        addPoint(p, cpx2, cpy2);
+        addPoint(p, x, y);
     }
 
     /// <summary>
@@ -2711,8 +2711,8 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Skips leading spaces only, not tabs. A '#' prefix goes to aji and an "rgb(" prefix goes to
-    /// ajj. Everything else, including an empty string, goes to ajk.
+    /// Skips leading spaces only, not tabs. A '#' prefix goes to parseColorHex and an "rgb(" prefix goes to
+    /// parseColorRGB. Everything else, including an empty string, goes to parseColorName.
     /// </summary>
     internal static unsafe uint parseColor(sbyte* str) {
         if (*str == 32) {
@@ -2733,14 +2733,14 @@ internal partial class Module1 {
         }
         uint length = (uint)(int)(end - str);
         if (length >= 1u && first == 35) {
-            return aji(str);
+            return parseColorHex(str);
         }
         // The characters 114, 103, 98 and 40 are 'r', 'g', 'b' and '('. The length check comes
         // first, so no byte past the terminator is read.
         if (length >= 4u && first == 114 && *(str + 1) == 103 && *(str + 2) == 98 && *(str + 3) == 40) {
-            return ajj(str);
+            return parseColorRGB(str);
         }
-        return ajk(str);
+        return parseColorName(str);
     }
 
     /// <summary>
@@ -2787,9 +2787,9 @@ internal partial class Module1 {
     }
 
     internal static unsafe float parseCoordinate(NSVGparser* p, sbyte* str, float orig, float length) {
-        NSVGcoordinate coord = ajp(str);
+        NSVGcoordinate coord = parseCoordinateRaw(str);
 
-        return aiy(p, coord, orig, length);
+        return convertToPixels(p, coord, orig, length);
     }
 
     /// <summary>
@@ -2852,7 +2852,7 @@ internal partial class Module1 {
             *cpx = *args;
             *cpy = *(float*)((byte*)args + 4);
         }
-        ain(p, *cpx, *cpy);
+        moveTo(p, *cpx, *cpy);
     }
 
     internal static unsafe void pathLineTo(NSVGparser* p, float* cpx, float* cpy, float* args, int rel) {
@@ -2864,7 +2864,7 @@ internal partial class Module1 {
             *cpx = *args;
             *cpy = *(float*)((byte*)args + 4);
         }
-        aio(p, *cpx, *cpy);
+        lineTo(p, *cpx, *cpy);
     }
 
     /// <summary>
@@ -2877,7 +2877,7 @@ internal partial class Module1 {
         else {
             *cpx = *args;
         }
-        aio(p, *cpx, *cpy);
+        lineTo(p, *cpx, *cpy);
     }
 
     /// <summary>
@@ -2890,7 +2890,7 @@ internal partial class Module1 {
         else {
             *cpy = *args;
         }
-        aio(p, *cpx, *cpy);
+        lineTo(p, *cpx, *cpy);
     }
 
     /// <summary>
@@ -2918,9 +2918,9 @@ internal partial class Module1 {
             x2 = *(float*)((byte*)args + 16);
             y2 = *(float*)((byte*)args + 20);
         }
-        aim(p, cx1, cy1);
-        aim(p, cx2, cy2);
-        aim(p, x2, y2);
+        addPoint(p, cx1, cy1);
+        addPoint(p, cx2, cy2);
+        addPoint(p, x2, y2);
         *cpx2 = cx2;
         *cpy2 = cy2;
         *cpx = x2;
@@ -2949,9 +2949,9 @@ internal partial class Module1 {
         }
         // The first control point is the previous second control point reflected through the
         // current point, 2·cur − prev. For example, cur (10,10) and prev (8,6) give (12,14).
-        aim(p, (float)((double)startX * (double)2 - (double)(*cpx2)), (float)((double)startY * (double)2 - (double)(*cpy2)));
-        aim(p, cx2, cy2);
-        aim(p, x2, y2);
+        addPoint(p, (float)((double)startX * (double)2 - (double)(*cpx2)), (float)((double)startY * (double)2 - (double)(*cpy2)));
+        addPoint(p, cx2, cy2);
+        addPoint(p, x2, y2);
         *cpx2 = cx2;
         *cpy2 = cy2;
         *cpx = x2;
@@ -2982,9 +2982,9 @@ internal partial class Module1 {
             x2 = *(float*)((byte*)args + 8);
             y2 = *(float*)((byte*)args + 12);
         }
-        aim(p, (float)(((double)cx - (double)startX) * 0.66666668653488159 + (double)startX), (float)(((double)cy - (double)startY) * 0.66666668653488159 + (double)startY));
-        aim(p, (float)(((double)cx - (double)x2) * 0.66666668653488159 + (double)x2), (float)(((double)cy - (double)y2) * 0.66666668653488159 + (double)y2));
-        aim(p, x2, y2);
+        addPoint(p, (float)(((double)cx - (double)startX) * 0.66666668653488159 + (double)startX), (float)(((double)cy - (double)startY) * 0.66666668653488159 + (double)startY));
+        addPoint(p, (float)(((double)cx - (double)x2) * 0.66666668653488159 + (double)x2), (float)(((double)cy - (double)y2) * 0.66666668653488159 + (double)y2));
+        addPoint(p, x2, y2);
         *cpx2 = cx;
         *cpy2 = cy;
         *cpx = x2;
@@ -3009,9 +3009,9 @@ internal partial class Module1 {
         // point, and it is then converted to cubic form as above.
         cx = (float)((double)startX * (double)2 - (double)(*cpx2));
         cy = (float)((double)startY * (double)2 - (double)(*cpy2));
-        aim(p, (float)(((double)cx - (double)startX) * 0.66666668653488159 + (double)startX), (float)(((double)cy - (double)startY) * 0.66666668653488159 + (double)startY));
-        aim(p, (float)(((double)cx - (double)x2) * 0.66666668653488159 + (double)x2), (float)(((double)cy - (double)y2) * 0.66666668653488159 + (double)y2));
-        aim(p, x2, y2);
+        addPoint(p, (float)(((double)cx - (double)startX) * 0.66666668653488159 + (double)startX), (float)(((double)cy - (double)startY) * 0.66666668653488159 + (double)startY));
+        addPoint(p, (float)(((double)cx - (double)x2) * 0.66666668653488159 + (double)x2), (float)(((double)cy - (double)y2) * 0.66666668653488159 + (double)y2));
+        addPoint(p, x2, y2);
         *cpx2 = cx;
         *cpy2 = cy;
         *cpx = x2;
