@@ -3,14 +3,14 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 internal partial class Module1 {
-    internal static bool ti;
-    internal static bool tq;
-    internal static bool tn;
-    internal static bool tg;
-    internal static int tj;
-    internal static unsafe delegate*<void>* uc;
-    internal static unsafe delegate*<void>* uh;
-    internal static uint ue;
+    internal static bool perProcessInitialized;
+    internal static bool nativeInitialized;
+    internal static bool nativeInitializedByConstructor;
+    internal static bool enteredDefaultDomain;
+    internal static int domainCount;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
+    internal static unsafe delegate*<void>* __onexitend_m;
+    internal static uint __exit_list_size;
     internal static uint __scrt_native_dllmain_reason;
     internal static __scrt_native_startup_state __scrt_current_native_startup_state;
 
@@ -31,46 +31,46 @@ internal partial class Module1 {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool alr() {
+    internal static bool hasPerProcessInitializers() {
         return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool als() {
+    internal static bool hasNativeInitializers() {
         return false;
     }
 
-    internal static unsafe void alv() {
+    internal static unsafe void runDefaultDomainCallback() {
         defaultDomainCallback(null);
-        tg = true;
+        enteredDefaultDomain = true;
     }
 
-    internal static unsafe void amm() {
-        if (tg) {
+    internal static unsafe void runDefaultDomainExitCallback() {
+        if (enteredDefaultDomain) {
             defaultDomainExitCallback(null);
         }
     }
 
-    internal static unsafe void amj(f.LanguageSupport* self) {
+    internal static unsafe void loadModule(f.LanguageSupport* self) {
         initializedVtables = f.Progress.Finished;
         isDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
         if (isDefaultDomain) {
             initializeDefaultAppDomain(self);
         }
-        setHandleString((kj*)self, "The C++ module failed to load during native initialization.\n");
+        setHandleString((StringHandle*)self, "The C++ module failed to load during native initialization.\n");
         if (needsNativeInitialization()) {
-            tq = true;
+            nativeInitialized = true;
         }
         initializedNative = f.Progress.Finished;
-        setHandleString((kj*)self, "The C++ module failed to load during process initialization.\n");
+        setHandleString((StringHandle*)self, "The C++ module failed to load during process initialization.\n");
         initializedPerProcess = f.Progress.Started;
-        if (alr() && !ti) {
+        if (hasPerProcessInitializers() && !perProcessInitialized) {
             _initatexit_m();
             runPerProcessInitializers();
-            ti = true;
+            perProcessInitialized = true;
         }
         initializedPerProcess = f.Progress.Finished;
-        setHandleString((kj*)self, "The C++ module failed to load during appdomain initialization.\n");
+        setHandleString((StringHandle*)self, "The C++ module failed to load during appdomain initialization.\n");
         initializedPerAppDomain = f.Progress.Started;
         _initatexit_app_domain();
         initializedPerAppDomain = f.Progress.Finished;
@@ -81,16 +81,16 @@ internal partial class Module1 {
     /// <summary>
     /// The lock object, or null when none was created.
     /// </summary>
-    internal static object ana() {
+    internal static object getLockObject() {
         ValueType handle = getLockHandle();
         return handle != null ? ((GCHandle)handle).Target : null;
     }
 
-    internal static unsafe void amz(object value) {
+    internal static unsafe void setLockObject(object value) {
         lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
 
-    internal static unsafe void anb() {
+    internal static unsafe void freeLockObject() {
         if (lockHandle != null) {
             GCHandle.FromIntPtr(new IntPtr(lockHandle)).Free();
             lockHandle = null;
@@ -98,9 +98,9 @@ internal partial class Module1 {
     }
 
     internal static unsafe int _atexit_m(delegate*<void> func) {
-        fixed (uint* size = &ue) {
-            fixed (delegate*<void>** end = &uh) {
-                fixed (delegate*<void>** begin = &uc) {
+        fixed (uint* size = &__exit_list_size) {
+            fixed (delegate*<void>** end = &__onexitend_m) {
+                fixed (delegate*<void>** begin = &__onexitbegin_m) {
                     return _atexit_helper(func, size, end, begin) == 0 ? 0 : -1;
                 }
             }
@@ -125,11 +125,11 @@ internal partial class Module1 {
     }
 
     internal static unsafe void _exit_callback() {
-        if (ue != 0u) {
-            runExitList(uc, uh);
-            uc = null;
-            uh = null;
-            ue = 0u;
+        if (__exit_list_size != 0u) {
+            runExitList(__onexitbegin_m, __onexitend_m);
+            __onexitbegin_m = null;
+            __onexitend_m = null;
+            __exit_list_size = 0u;
         }
     }
 
@@ -142,14 +142,14 @@ internal partial class Module1 {
         }
     }
 
-    internal static unsafe void xi() {
+    internal static unsafe void destroyLoadedShapes() {
         fixed (std.dn* shapes = &loadedShapes) {
             shapesClear(shapes);
             replaceBlock(shapes, null, 0u, 0u, 12u);
         }
     }
 
-    internal static unsafe void xk() {
+    internal static unsafe void destroyShapeColors() {
         fixed (std.bn* colors = &shapeColors) {
             uintTidy(colors);
         }

@@ -591,11 +591,11 @@ internal partial class Module1 {
     }
 
     internal static unsafe void registerFirstCleanup() {
-        _atexit_m((delegate*<void>)(&xi));
+        _atexit_m((delegate*<void>)(&destroyLoadedShapes));
     }
 
     internal static unsafe void registerSecondCleanup() {
-        _atexit_m((delegate*<void>)(&xk));
+        _atexit_m((delegate*<void>)(&destroyShapeColors));
     }
 
     /// <summary>
@@ -3170,14 +3170,14 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// True when alr() holds without ti, or when als() holds without tq and native startup is still
+    /// True when hasPerProcessInitializers() holds without perProcessInitialized, or when hasNativeInitializers() holds without nativeInitialized and native startup is still
     /// uninitialized.
     /// </summary>
     [SecuritySafeCritical]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool needsNativeInitialization() {
         int needed;
-        if (alr() && !ti || als() && !tq && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized) {
+        if (hasPerProcessInitializers() && !perProcessInitialized || hasNativeInitializers() && !nativeInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized) {
             needed = 1;
         }
         else {
@@ -3188,7 +3188,7 @@ internal partial class Module1 {
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool hasNativeInitialization() {
-        return tg;
+        return enteredDefaultDomain;
     }
 
     internal static void resetInitialized() {
@@ -3220,12 +3220,12 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// The message is set first, so a failure inside alv reports this step.
+    /// The message is set first, so a failure inside runDefaultDomainCallback reports this step.
     /// </summary>
     [SecuritySafeCritical]
     internal static unsafe void initializeDefaultAppDomain(f.LanguageSupport* self) {
-        setHandleString((kj*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        alv();
+        setHandleString((StringHandle*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        runDefaultDomainCallback();
     }
 
     /// <summary>
@@ -3234,7 +3234,7 @@ internal partial class Module1 {
     [DebuggerStepThrough]
     [SecurityCritical]
     internal static unsafe void registerUnloadEvents(f.LanguageSupport* self) {
-        setHandleString((kj*)self, "The C++ module failed to load during registration for the unload events.\n");
+        setHandleString((StringHandle*)self, "The C++ module failed to load during registration for the unload events.\n");
         registerModuleUninitializer(new EventHandler(domainUnload));
     }
 
@@ -3244,19 +3244,19 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// _cexit runs only when tn is set, and the native startup state is then reset so a later load
+    /// _cexit runs only when nativeInitializedByConstructor is set, and the native startup state is then reset so a later load
     /// can start over.
     /// </summary>
     [SecurityCritical]
     internal static unsafe int defaultDomainExitCallback(void* cookie) {
         _exit_callback();
-        ti = false;
-        if (tn) {
+        perProcessInitialized = false;
+        if (nativeInitializedByConstructor) {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            tn = false;
+            nativeInitializedByConstructor = false;
         }
-        tq = false;
+        nativeInitialized = false;
         return (int)0;
     }
 
@@ -3269,18 +3269,18 @@ internal partial class Module1 {
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static void domainUnload(object sender, EventArgs args) {
         if (initialized != 0 && Interlocked.Exchange(ref uninitialized, 1) == 0) {
-            // Only the call that brings tj to zero runs amm. The exit callback runs on every call
+            // Only the call that brings domainCount to zero runs runDefaultDomainExitCallback. The exit callback runs on every call
             // that gets this far.
-            bool lastDomain = (0 == Interlocked.Decrement(ref tj));
+            bool lastDomain = (0 == Interlocked.Decrement(ref domainCount));
             exitCallback();
             if (lastDomain) {
-                amm();
+                runDefaultDomainExitCallback();
             }
         }
     }
 
     /// <summary>
-    /// Undoes the tj increment from initializeLanguageSupport. Any exception raised here is wrapped
+    /// Undoes the domainCount increment from initializeLanguageSupport. Any exception raised here is wrapped
     /// with the original one, so both reach the caller.
     /// </summary>
     [DebuggerStepThrough]
@@ -3288,10 +3288,10 @@ internal partial class Module1 {
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static unsafe void cleanupOnFailure(f.LanguageSupport* self, Exception innerException) {
         try {
-            bool lastDomain = (0 == Interlocked.Decrement(ref tj));
+            bool lastDomain = (0 == Interlocked.Decrement(ref domainCount));
             exitCallback();
             if (lastDomain) {
-                amm();
+                runDefaultDomainExitCallback();
             }
         }
         catch (Exception e) {
@@ -3304,13 +3304,13 @@ internal partial class Module1 {
 
     [SecurityCritical]
     internal static unsafe f.LanguageSupport* languageSupportInit(f.LanguageSupport* self) {
-        allocHandle((kj*)self);
+        allocHandle((StringHandle*)self);
         return self;
     }
 
     [SecurityCritical]
     internal static unsafe void languageSupportDestroy(f.LanguageSupport* self) {
-        freeHandle((kj*)self);
+        freeHandle((StringHandle*)self);
     }
 
     /// <summary>
@@ -3324,40 +3324,40 @@ internal partial class Module1 {
         bool incremented = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try {
-            setHandleString((kj*)self, "The C++ module failed to load.\n");
+            setHandleString((StringHandle*)self, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             // The increment runs in the finally of an empty try, inside a constrained region. A
-            // thread abort therefore cannot fall between the increment of tj and setting
+            // thread abort therefore cannot fall between the increment of domainCount and setting
             // incremented.
             try { }
             finally {
-                Interlocked.Increment(ref tj);
+                Interlocked.Increment(ref domainCount);
                 incremented = true;
             }
-            // If this throws after tj was raised, the catch blocks undo the increment through
+            // If this throws after domainCount was raised, the catch blocks undo the increment through
             // cleanupOnFailure before rethrowing.
-            amj(self);
+            loadModule(self);
         }
         catch (Exception e) {
-            // cleanupOnFailure runs only when the increment happened, so tj is never decremented
+            // cleanupOnFailure runs only when the increment happened, so domainCount is never decremented
             // without a matching increment.
             if (incremented) {
                 cleanupOnFailure(self, e);
             }
             // The message read back here is the last string set, which identifies the step that
             // failed.
-            throwModuleLoadException(getHandleString((kj*)self), e);
+            throwModuleLoadException(getHandleString((StringHandle*)self), e);
         }
         catch {
             if (incremented) {
                 cleanupOnFailure(self, null);
             }
-            throwModuleLoadException(getHandleString((kj*)self), (Exception)null);
+            throwModuleLoadException(getHandleString((StringHandle*)self), (Exception)null);
         }
     }
 
     [SecuritySafeCritical]
-    internal static unsafe string getHandleString(kj* self) {
+    internal static unsafe string getHandleString(StringHandle* self) {
         // The first word of self holds a GCHandle, and the string is read back from its target.
         var handleValue = new IntPtr(*(int*)self);
         var handle = (GCHandle)handleValue;
@@ -3366,7 +3366,7 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe kj* setHandleString(kj* self, string t) {
+    internal static unsafe StringHandle* setHandleString(StringHandle* self, string t) {
         var handleValue = new IntPtr(*(int*)self);
         var handle = (GCHandle)handleValue;
         handle.Target = (object)t;
@@ -3378,7 +3378,7 @@ internal partial class Module1 {
     /// </summary>
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void freeHandle(kj* self) {
+    internal static unsafe void freeHandle(StringHandle* self) {
         var handleValue = new IntPtr(*(int*)self);
         var handle = (GCHandle)handleValue;
         handle.Free();
@@ -3391,7 +3391,7 @@ internal partial class Module1 {
     /// </summary>
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe kj* allocHandle(kj* self) {
+    internal static unsafe StringHandle* allocHandle(StringHandle* self) {
         IntPtr handleValue = (IntPtr)GCHandle.Alloc((object)null);
         *(int*)self = (int)handleValue.ToPointer();
         return self;
@@ -3442,7 +3442,7 @@ internal partial class Module1 {
     [SecurityCritical]
     internal static unsafe void setLockHandle(object value) {
         lockHandle = null;
-        amz(value);
+        setLockObject(value);
     }
 
     [SecurityCritical]
@@ -3450,7 +3450,7 @@ internal partial class Module1 {
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool isLockCreated() {
         int created;
-        if(ana() == null) {
+        if(getLockObject() == null) {
             created = 0;
         }
         else {
@@ -3475,7 +3475,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// When the count reaches 0, anb is called.
+    /// When the count reaches 0, freeLockObject is called.
     /// </summary>
     [SecurityCritical]
     [DebuggerStepThrough]
@@ -3483,7 +3483,7 @@ internal partial class Module1 {
         lockRefCount = lockRefCount - 1;
         if(lockRefCount == 0)
         {
-            anb();
+            freeLockObject();
         }
     }
 
@@ -3491,14 +3491,14 @@ internal partial class Module1 {
     [DebuggerStepThrough]
     internal static void lockEnter()
     {
-        Monitor.Enter(ana());
+        Monitor.Enter(getLockObject());
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     internal static void lockExit()
     {
-        Monitor.Exit(ana());
+        Monitor.Exit(getLockObject());
     }
 
     /// <summary>
@@ -3650,12 +3650,12 @@ internal partial class Module1 {
         int result = 0;
 
         if (lockInitialize() == expected) {
-            // 128 bytes matches the initial list size of 32 entries held in ue.
+            // 128 bytes matches the initial list size of 32 entries held in __exit_list_size.
             IntPtr block = Marshal.AllocHGlobal(128);
-            uc = (delegate*<void>*)EncodePointer(block.ToPointer());
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(block.ToPointer());
 
-            uh = uc;
-            ue = 32u;
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32u;
 
             result = 1;
         }

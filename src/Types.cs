@@ -99,7 +99,7 @@ namespace f {
     }
 
     /// <summary>
-    /// Holds the handle (kj) whose string names the start-up step in progress.
+    /// Holds the handle (StringHandle) whose string names the start-up step in progress.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct LanguageSupport { }
@@ -189,7 +189,7 @@ internal struct NSVGcoordinate { }
 /// A GCHandle kept in 4 bytes.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct kj { }
+internal struct StringHandle { }
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct _iobuf { }
 [StructLayout(LayoutKind.Sequential, Size = 16)]
