@@ -68,8 +68,8 @@ namespace CppCLR_WinformsProjekt {
                 Module1.nsvgDelete(image);
                 return false;
             }
-            fixed (std.dn* shapes = &Module1.loadedShapes)
-            fixed (std.bn* colors = &Module1.shapeColors) {
+            fixed (std.ShapeVector* shapes = &Module1.loadedShapes)
+            fixed (std.UintVector* colors = &Module1.shapeColors) {
                 loadShapes(image, shapes, colors);
                 Module1.nsvgDelete(image);
                 showShapes(shapes, colors, w, h);
@@ -77,14 +77,14 @@ namespace CppCLR_WinformsProjekt {
             return true;
         }
 
-        private static unsafe void loadShapes(NSVGimage* image, std.dn* shapes, std.bn* colors) {
+        private static unsafe void loadShapes(NSVGimage* image, std.ShapeVector* shapes, std.UintVector* colors) {
             Module1.shapesClear(shapes);
             Module1.uintClear(colors);
             for (byte* shape = (byte*)*(int*)((byte*)image + 8); shape != null; shape = (byte*)*(int*)(shape + 156)) {
-                std.bp paths;
+                std.PathVector paths;
                 Module1.pathsInit(&paths);
                 for (byte* path = (byte*)*(int*)(shape + 152); path != null; path = (byte*)*(int*)(path + 28)) {
-                    std.dm points;
+                    std.PointVector points;
                     Module1.pointsInit(&points);
                     flattenPath(path, &points);
                     Module1.pathsPushBack(&paths, &points);
@@ -101,7 +101,7 @@ namespace CppCLR_WinformsProjekt {
         /// The path's first point, then each cubic segment's end point where the segment is
         /// straight, else 16 points along it.
         /// </summary>
-        private static unsafe void flattenPath(byte* path, std.dm* points) {
+        private static unsafe void flattenPath(byte* path, std.PointVector* points) {
             Point* pts = (Point*)*(int*)path;
             int count = *(int*)(path + 4);
             Module1.pointsPushBack(points, pts);
@@ -119,8 +119,8 @@ namespace CppCLR_WinformsProjekt {
             }
         }
 
-        private unsafe void showShapes(std.dn* shapes, std.bn* colors, int w, int h) {
-            std.bo data;
+        private unsafe void showShapes(std.ShapeVector* shapes, std.UintVector* colors, int w, int h) {
+            std.ColorVector data;
             std._Value_init_tag tag;
             Module1.colorsInit(&data);
             Module1.colorsResize(&data, (uint)(w * h), &tag);

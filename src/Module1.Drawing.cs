@@ -5,7 +5,7 @@ internal partial class Module1 {
     /// Sets each pixel that the segment from one point to the other passes, one step per pixel
     /// along its longer axis. Pixels outside the w × h buffer are skipped.
     /// </summary>
-    internal static unsafe void drawLine(Point* from, Point* to, Color* c, std.bo* data, int w, int h) {
+    internal static unsafe void drawLine(Point* from, Point* to, Color* c, std.ColorVector* data, int w, int h) {
         double x0 = *(float*)from;
         double y0 = *(float*)((byte*)from + 4);
         double dx = *(float*)to - x0;

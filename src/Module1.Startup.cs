@@ -18,9 +18,9 @@ internal partial class Module1 {
     /// The module's two globals: the loaded shapes, each a list of paths, and their colours.
     /// </summary>
     [FixedAddressValueType]
-    internal static std.dn loadedShapes;
+    internal static std.ShapeVector loadedShapes;
     [FixedAddressValueType]
-    internal static std.bn shapeColors;
+    internal static std.UintVector shapeColors;
 
     /// <summary>
     /// The per-process initializers register the globals' cleanups. The module has no native ones.
@@ -143,14 +143,14 @@ internal partial class Module1 {
     }
 
     internal static unsafe void destroyLoadedShapes() {
-        fixed (std.dn* shapes = &loadedShapes) {
+        fixed (std.ShapeVector* shapes = &loadedShapes) {
             shapesClear(shapes);
             replaceBlock(shapes, null, 0u, 0u, 12u);
         }
     }
 
     internal static unsafe void destroyShapeColors() {
-        fixed (std.bn* colors = &shapeColors) {
+        fixed (std.UintVector* colors = &shapeColors) {
             uintTidy(colors);
         }
     }

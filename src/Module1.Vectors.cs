@@ -26,7 +26,7 @@ internal partial class Module1 {
         *(int*)((byte*)self + 8) = (int)block + (int)(capacity * elementSize);
     }
 
-    internal static unsafe void uintEmplaceBack(std.bn* self, uint* _Val) {
+    internal static unsafe void uintEmplaceBack(std.UintVector* self, uint* _Val) {
         int last = *(int*)((byte*)self + 4);
         if (last != *(int*)((byte*)self + 8)) {
             *(uint*)last = *_Val;
@@ -45,24 +45,24 @@ internal partial class Module1 {
         replaceBlock(self, block, oldSize + 1u, newCapacity, 4u);
     }
 
-    internal static unsafe void uintTidy(std.bn* self) {
+    internal static unsafe void uintTidy(std.UintVector* self) {
         replaceBlock(self, null, 0u, 0u, 4u);
     }
 
-    internal static unsafe void pointsTidy(std.dm* self) {
+    internal static unsafe void pointsTidy(std.PointVector* self) {
         replaceBlock(self, null, 0u, 0u, 8u);
     }
 
-    internal static unsafe void colorsTidy(std.bo* self) {
+    internal static unsafe void colorsTidy(std.ColorVector* self) {
         replaceBlock(self, null, 0u, 0u, 3u);
     }
 
-    internal static unsafe void pathsTidy(std.bp* self) {
-        destroyPathRange((std.dm*)*(int*)self, (std.dm*)*(int*)((byte*)self + 4), (std.fb*)self);
+    internal static unsafe void pathsTidy(std.PathVector* self) {
+        destroyPathRange((std.PointVector*)*(int*)self, (std.PointVector*)*(int*)((byte*)self + 4), (std.fb*)self);
         replaceBlock(self, null, 0u, 0u, 12u);
     }
 
-    internal static unsafe std.dm* pointsCopyInit(std.dm* self, std.dm* _Right) {
+    internal static unsafe std.PointVector* pointsCopyInit(std.PointVector* self, std.PointVector* _Right) {
         pointsInit(self);
         uint count = pointCount(_Right);
         if (count != 0u) {
@@ -76,24 +76,24 @@ internal partial class Module1 {
     /// Inserts a copy of value at _Whereptr when the vector is full: a grown block gets the new
     /// element, then the old ones moved around it, and the old block is freed.
     /// </summary>
-    internal static unsafe std.dm* pathsEmplaceReallocate(std.bp* self, uint _Whereptr, std.dm* value) {
+    internal static unsafe std.PointVector* pathsEmplaceReallocate(std.PathVector* self, uint _Whereptr, std.PointVector* value) {
         uint oldSize = pathCount(self);
         if (oldSize == 357913941u) {
             throwVectorTooLong();
         }
         uint newCapacity = pathGrowth(self, oldSize + 1u);
-        std.dm* block = allocatePaths((std.fb*)self, newCapacity);
-        std.dm* first = (std.dm*)*(int*)self;
-        std.dm* where = (std.dm*)_Whereptr;
-        std.dm* newElement = (std.dm*)((byte*)block + ((byte*)where - (byte*)first));
+        std.PointVector* block = allocatePaths((std.fb*)self, newCapacity);
+        std.PointVector* first = (std.PointVector*)*(int*)self;
+        std.PointVector* where = (std.PointVector*)_Whereptr;
+        std.PointVector* newElement = (std.PointVector*)((byte*)block + ((byte*)where - (byte*)first));
         pointsCopyInit(newElement, value);
         movePaths(first, where, block, (std.fb*)self);
-        movePaths(where, (std.dm*)*(int*)((byte*)self + 4), (std.dm*)((byte*)newElement + 12), (std.fb*)self);
+        movePaths(where, (std.PointVector*)*(int*)((byte*)self + 4), (std.PointVector*)((byte*)newElement + 12), (std.fb*)self);
         replaceBlock(self, block, oldSize + 1u, newCapacity, 12u);
         return newElement;
     }
 
-    internal static unsafe Point* pointsEmplaceReallocate(std.dm* self, uint _Whereptr, Point* value) {
+    internal static unsafe Point* pointsEmplaceReallocate(std.PointVector* self, uint _Whereptr, Point* value) {
         uint oldSize = pointCount(self);
         if (oldSize == 536870911u) {
             throwVectorTooLong();
@@ -113,7 +113,7 @@ internal partial class Module1 {
     /// <summary>
     /// Moves the points to a block of exactly _Newcapacity points.
     /// </summary>
-    internal static unsafe void pointsReallocate(std.dm* self, uint _Newcapacity) {
+    internal static unsafe void pointsReallocate(std.PointVector* self, uint _Newcapacity) {
         uint count = pointCount(self);
         Point* block = allocatePoints((std.fc*)self, _Newcapacity);
         movePoints((Point*)*(int*)self, (Point*)*(int*)((byte*)self + 4), block, (std.fc*)self);
@@ -196,18 +196,18 @@ internal partial class Module1 {
         return (Color*)((byte*)_Dest + bytes);
     }
 
-    internal static unsafe std.dm* movePaths(std.dm* _First, std.dm* _Last, std.dm* _Dest, std.fb* _Al) {
-        for (; _First != _Last; _First = (std.dm*)((byte*)_First + 12)) {
+    internal static unsafe std.PointVector* movePaths(std.PointVector* _First, std.PointVector* _Last, std.PointVector* _Dest, std.fb* _Al) {
+        for (; _First != _Last; _First = (std.PointVector*)((byte*)_First + 12)) {
             pathMoveConstruct(_Dest, _First);
-            _Dest = (std.dm*)((byte*)_Dest + 12);
+            _Dest = (std.PointVector*)((byte*)_Dest + 12);
         }
         return _Dest;
     }
 
-    internal static unsafe std.dm* valueConstructPaths(std.dm* _Dest, uint _Count, std.fb* _Al) {
+    internal static unsafe std.PointVector* valueConstructPaths(std.PointVector* _Dest, uint _Count, std.fb* _Al) {
         for (; _Count != 0u; --_Count) {
             constructPathDefault(_Al, _Dest);
-            _Dest = (std.dm*)((byte*)_Dest + 12);
+            _Dest = (std.PointVector*)((byte*)_Dest + 12);
         }
         return _Dest;
     }
@@ -232,19 +232,19 @@ internal partial class Module1 {
     /// Grows to _Newsize past the capacity: a new block gets the new empty entries, then the old
     /// ones moved in front of them, and the old block is freed.
     /// </summary>
-    internal static unsafe void pathsResizeReallocate(std.bp* self, uint _Newsize, std._Value_init_tag* _Val) {
+    internal static unsafe void pathsResizeReallocate(std.PathVector* self, uint _Newsize, std._Value_init_tag* _Val) {
         if (_Newsize > 357913941u) {
             throwVectorTooLong();
         }
         uint oldSize = pathCount(self);
         uint newCapacity = pathGrowth(self, _Newsize);
-        std.dm* block = allocatePaths((std.fb*)self, newCapacity);
-        valueConstructPaths((std.dm*)((byte*)block + oldSize * 12u), _Newsize - oldSize, (std.fb*)self);
-        movePaths((std.dm*)*(int*)self, (std.dm*)*(int*)((byte*)self + 4), block, (std.fb*)self);
+        std.PointVector* block = allocatePaths((std.fb*)self, newCapacity);
+        valueConstructPaths((std.PointVector*)((byte*)block + oldSize * 12u), _Newsize - oldSize, (std.fb*)self);
+        movePaths((std.PointVector*)*(int*)self, (std.PointVector*)*(int*)((byte*)self + 4), block, (std.fb*)self);
         replaceBlock(self, block, _Newsize, newCapacity, 12u);
     }
 
-    internal static unsafe void pointsResizeReallocate(std.dm* self, uint _Newsize, std._Value_init_tag* _Val) {
+    internal static unsafe void pointsResizeReallocate(std.PointVector* self, uint _Newsize, std._Value_init_tag* _Val) {
         if (_Newsize > 536870911u) {
             throwVectorTooLong();
         }
@@ -256,7 +256,7 @@ internal partial class Module1 {
         replaceBlock(self, block, _Newsize, newCapacity, 8u);
     }
 
-    internal static unsafe void colorsResizeReallocate(std.bo* self, uint _Newsize, std._Value_init_tag* _Val) {
+    internal static unsafe void colorsResizeReallocate(std.ColorVector* self, uint _Newsize, std._Value_init_tag* _Val) {
         if (_Newsize > 1431655765u) {
             throwVectorTooLong();
         }
@@ -272,26 +272,26 @@ internal partial class Module1 {
     /// Moves the path list into the end of the shapes, growing like pathGrowth when full. value is
     /// left empty.
     /// </summary>
-    internal static unsafe void shapesPushBack(std.dn* self, std.bp* value) {
+    internal static unsafe void shapesPushBack(std.ShapeVector* self, std.PathVector* value) {
         int last = *(int*)((byte*)self + 4);
         if (last == *(int*)((byte*)self + 8)) {
             uint count = pathListCount(self);
-            uint newCapacity = pathGrowth((std.bp*)self, count + 1u);
-            std.dm* block = allocatePaths((std.fb*)self, newCapacity);
-            movePaths((std.dm*)*(int*)self, (std.dm*)last, block, (std.fb*)self);
+            uint newCapacity = pathGrowth((std.PathVector*)self, count + 1u);
+            std.PointVector* block = allocatePaths((std.fb*)self, newCapacity);
+            movePaths((std.PointVector*)*(int*)self, (std.PointVector*)last, block, (std.fb*)self);
             replaceBlock(self, block, count, newCapacity, 12u);
             last = *(int*)((byte*)self + 4);
         }
-        pathMoveConstruct((std.dm*)last, (std.dm*)value);
+        pathMoveConstruct((std.PointVector*)last, (std.PointVector*)value);
         *(int*)((byte*)self + 4) = last + 12;
     }
 
     /// <summary>
     /// Destroys each path list, then sets end back to begin. The capacity is kept.
     /// </summary>
-    internal static unsafe void shapesClear(std.dn* self) {
+    internal static unsafe void shapesClear(std.ShapeVector* self) {
         for (int list = *(int*)self; list != *(int*)((byte*)self + 4); list += 12) {
-            pathsTidy((std.bp*)list);
+            pathsTidy((std.PathVector*)list);
         }
         *(int*)((byte*)self + 4) = *(int*)self;
     }

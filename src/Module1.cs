@@ -449,7 +449,7 @@ internal partial class Module1 {
     /// Draws one segment between each pair of consecutive points. For example, 3 points give
     /// segments 0–1 and 1–2. Paths with fewer than two points draw nothing.
     /// </summary>
-    internal static unsafe void drawPath(std.dm* path, Color* c, std.bo* data, int w, int h) {
+    internal static unsafe void drawPath(std.PointVector* path, Color* c, std.ColorVector* data, int w, int h) {
         int first;
         int index = 1;
         first = *(int*)path;
@@ -468,14 +468,14 @@ internal partial class Module1 {
     /// <summary>
     /// Hands each 12-byte entry to drawPath in order. An empty list draws nothing.
     /// </summary>
-    internal static unsafe void drawPaths(std.bp* path, Color* c, std.bo* data, int w, int h) {
+    internal static unsafe void drawPaths(std.PathVector* path, Color* c, std.ColorVector* data, int w, int h) {
         int first, offset;
         int index = 0;
         first = *(int*)path;
         if (0 < (*(int*)((byte*)path + 4) - first) / 12) {
             offset = 0;
             do {
-                drawPath((std.dm*)(offset + first), c, data, w, h);
+                drawPath((std.PointVector*)(offset + first), c, data, w, h);
                 ++index;
                 offset += 12;
                 first = *(int*)path;
@@ -614,27 +614,27 @@ internal partial class Module1 {
     /// <summary>
     /// No range check is made, so _Pos must be below the count.
     /// </summary>
-    internal static unsafe uint* uintAt(std.bn* self, uint _Pos) {
+    internal static unsafe uint* uintAt(std.UintVector* self, uint _Pos) {
         return (uint*)((int)(_Pos * 4u) + *(int*)self);
     }
 
-    internal static unsafe uint uintCount(std.bn* self) {
+    internal static unsafe uint uintCount(std.UintVector* self) {
         return (uint)(*(int*)((byte*)self + 4) - *(int*)self >> 2);
     }
 
-    internal static unsafe void uintClear(std.bn* self) {
+    internal static unsafe void uintClear(std.UintVector* self) {
         *(int*)((byte*)self + 4) = *(int*)self;
     }
 
-    internal static unsafe void uintPushBack(std.bn* self, uint* _Val) {
+    internal static unsafe void uintPushBack(std.UintVector* self, uint* _Val) {
         uintEmplaceBack(self, _Val);
     }
 
-    internal static unsafe void uintDestroy(std.bn* self) {
+    internal static unsafe void uintDestroy(std.UintVector* self) {
         uintTidy(self);
     }
 
-    internal static unsafe std.bn* uintVectorInit(std.bn* self) {
+    internal static unsafe std.UintVector* uintVectorInit(std.UintVector* self) {
         *(int*)self = 0;
         *(int*)((byte*)self + 4) = 0;
         *(int*)((byte*)self + 8) = 0;
@@ -644,44 +644,44 @@ internal partial class Module1 {
     /// <summary>
     /// No range check is made. Entries are 12 bytes apart.
     /// </summary>
-    internal static unsafe std.bp* pathListAt(std.dn* self, uint _Pos) {
-        return (std.bp*)((int)(_Pos * 12u) + *(int*)self);
+    internal static unsafe std.PathVector* pathListAt(std.ShapeVector* self, uint _Pos) {
+        return (std.PathVector*)((int)(_Pos * 12u) + *(int*)self);
     }
 
-    internal static unsafe uint pathListCount(std.dn* self) {
+    internal static unsafe uint pathListCount(std.ShapeVector* self) {
         return (uint)((*(int*)((byte*)self + 4) - *(int*)self) / 12);
     }
 
-    internal static unsafe std.dm* pathAt(std.bp* self, uint _Pos) {
-        return (std.dm*)((int)(_Pos * 12u) + *(int*)self);
+    internal static unsafe std.PointVector* pathAt(std.PathVector* self, uint _Pos) {
+        return (std.PointVector*)((int)(_Pos * 12u) + *(int*)self);
     }
 
-    internal static unsafe std.dm* pathAtConst(std.bp* self, uint _Pos) {
-        return (std.dm*)((int)(_Pos * 12u) + *(int*)self);
+    internal static unsafe std.PointVector* pathAtConst(std.PathVector* self, uint _Pos) {
+        return (std.PointVector*)((int)(_Pos * 12u) + *(int*)self);
     }
 
-    internal static unsafe uint pathCount(std.bp* self) {
+    internal static unsafe uint pathCount(std.PathVector* self) {
         return (uint)((*(int*)((byte*)self + 4) - *(int*)self) / 12);
     }
 
     /// <summary>
     /// Destroys each 12-byte entry with pointsTidy, then sets end back to begin. The capacity is kept.
     /// </summary>
-    internal static unsafe void pathsClear(std.bp* self) {
-        std.dm* current;
-        std.dm* last = (std.dm*)*(int*)((byte*)self + 4);
-        current = (std.dm*)*(int*)self;
+    internal static unsafe void pathsClear(std.PathVector* self) {
+        std.PointVector* current;
+        std.PointVector* last = (std.PointVector*)*(int*)((byte*)self + 4);
+        current = (std.PointVector*)*(int*)self;
         if (current != last) {
             do {
                 pointsTidy(current);
-                current = (std.dm*)((byte*)current + 12);
+                current = (std.PointVector*)((byte*)current + 12);
             }
             while (current != last);
         }
         *(int*)((byte*)self + 4) = *(int*)self;
     }
 
-    internal static unsafe void pathsPushBack(std.bp* self, std.dm* _Val) {
+    internal static unsafe void pathsPushBack(std.PathVector* self, std.PointVector* _Val) {
         pathsEmplaceBack(self, _Val);
     }
 
@@ -689,14 +689,14 @@ internal partial class Module1 {
     /// While end differs from the capacity pointer the value is constructed in place and end moves
     /// by 12 bytes. Otherwise pathsEmplaceReallocate handles the full case.
     /// </summary>
-    internal static unsafe void pathsEmplaceBack(std.bp* self, std.dm* value) {
-        std.dm** lastSlot;
+    internal static unsafe void pathsEmplaceBack(std.PathVector* self, std.PointVector* value) {
+        std.PointVector** lastSlot;
         uint last;
-        std.bp* lastField = (std.bp*)((byte*)self + 4);
+        std.PathVector* lastField = (std.PathVector*)((byte*)self + 4);
         last = (uint)*(int*)lastField;
         if ((int)last != *(int*)((byte*)self + 8)) {
-            lastSlot = (std.dm**)lastField;
-            pointsCopyInit((std.dm*)*(int*)lastSlot, value);
+            lastSlot = (std.PointVector**)lastField;
+            pointsCopyInit((std.PointVector*)*(int*)lastSlot, value);
             *(int*)lastSlot = *(int*)lastSlot + 12;
         }
         else {
@@ -707,42 +707,42 @@ internal partial class Module1 {
     /// <summary>
     /// Has no capacity check, so the caller must guarantee a free slot.
     /// </summary>
-    internal static unsafe void pathsEmplaceBackUnchecked(std.bp* self, std.dm* value) {
-        pointsCopyInit((std.dm*)*(int*)((byte*)self + 4), value);
+    internal static unsafe void pathsEmplaceBackUnchecked(std.PathVector* self, std.PointVector* value) {
+        pointsCopyInit((std.PointVector*)*(int*)((byte*)self + 4), value);
         *(int*)((byte*)self + 4) = *(int*)((byte*)self + 4) + 12;
     }
 
-    internal static unsafe void pathsDestroy(std.bp* self) {
+    internal static unsafe void pathsDestroy(std.PathVector* self) {
         pathsTidy(self);
     }
 
-    internal static unsafe std.bp* pathsInit(std.bp* self) {
+    internal static unsafe std.PathVector* pathsInit(std.PathVector* self) {
         *(int*)self = 0;
         *(int*)((byte*)self + 4) = 0;
         *(int*)((byte*)self + 8) = 0;
         return self;
     }
 
-    internal static unsafe Point* pointAt(std.dm* self, uint _Pos) {
+    internal static unsafe Point* pointAt(std.PointVector* self, uint _Pos) {
         return (Point*)((int)(_Pos * 8u) + *(int*)self);
     }
 
-    internal static unsafe Point* pointAtConst(std.dm* self, uint _Pos) {
+    internal static unsafe Point* pointAtConst(std.PointVector* self, uint _Pos) {
         return (Point*)((int)(_Pos * 8u) + *(int*)self);
     }
 
-    internal static unsafe uint pointCount(std.dm* self) {
+    internal static unsafe uint pointCount(std.PointVector* self) {
         return (uint)(*(int*)((byte*)self + 4) - *(int*)self >> 3);
     }
 
-    internal static unsafe void pointsClear(std.dm* self) {
+    internal static unsafe void pointsClear(std.PointVector* self) {
         *(int*)((byte*)self + 4) = *(int*)self;
     }
 
     /// <summary>
     /// Only grows. A capacity at or below the current one leaves the storage alone.
     /// </summary>
-    internal static unsafe void pointsReserve(std.dm* self, uint _Newcapacity) {
+    internal static unsafe void pointsReserve(std.PointVector* self, uint _Newcapacity) {
         if (_Newcapacity > (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 3)) {
             // Counts above 536870911 points would overflow the byte size, so throwVectorTooLong is called before
             // pointsReallocate.
@@ -753,7 +753,7 @@ internal partial class Module1 {
         }
     }
 
-    internal static unsafe void pointsPushBack(std.dm* self, Point* _Val) {
+    internal static unsafe void pointsPushBack(std.PointVector* self, Point* _Val) {
         pointsEmplaceBack(self, _Val);
     }
 
@@ -761,12 +761,12 @@ internal partial class Module1 {
     /// Copies the 8-byte point into the spare slot when one exists. Otherwise pointsEmplaceReallocate handles the full
     /// case.
     /// </summary>
-    internal static unsafe void pointsEmplaceBack(std.dm* self, Point* value) {
+    internal static unsafe void pointsEmplaceBack(std.PointVector* self, Point* value) {
         Point* slot;
         int lastValue;
         Point** lastSlot;
         uint last;
-        std.dm* lastField = (std.dm*)((byte*)self + 4);
+        std.PointVector* lastField = (std.PointVector*)((byte*)self + 4);
         last = (uint)*(int*)lastField;
         if ((int)last != *(int*)((byte*)self + 8)) {
             lastSlot = (Point**)lastField;
@@ -784,7 +784,7 @@ internal partial class Module1 {
     /// <summary>
     /// Has no capacity check, so the caller must guarantee a free slot.
     /// </summary>
-    internal static unsafe void pointsEmplaceBackUnchecked(std.dm* self, Point* value) {
+    internal static unsafe void pointsEmplaceBackUnchecked(std.PointVector* self, Point* value) {
         Point* slot;
         int lastValue = *(int*)((byte*)self + 4);
         slot = (Point*)lastValue;
@@ -793,30 +793,30 @@ internal partial class Module1 {
         *(int*)((byte*)self + 4) = lastValue + 8;
     }
 
-    internal static unsafe void pointsDestroy(std.dm* self) {
+    internal static unsafe void pointsDestroy(std.PointVector* self) {
         pointsTidy(self);
     }
 
-    internal static unsafe std.dm* pointsInit(std.dm* self) {
+    internal static unsafe std.PointVector* pointsInit(std.PointVector* self) {
         *(int*)self = 0;
         *(int*)((byte*)self + 4) = 0;
         *(int*)((byte*)self + 8) = 0;
         return self;
     }
 
-    internal static unsafe Color* colorAt(std.bo* self, uint _Pos) {
+    internal static unsafe Color* colorAt(std.ColorVector* self, uint _Pos) {
         return (Color*)((int)(_Pos * 3u) + *(int*)self);
     }
 
-    internal static unsafe Color* colorAtConst(std.bo* self, uint _Pos) {
+    internal static unsafe Color* colorAtConst(std.ColorVector* self, uint _Pos) {
         return (Color*)((int)(_Pos * 3u) + *(int*)self);
     }
 
-    internal static unsafe void colorsDestroy(std.bo* self) {
+    internal static unsafe void colorsDestroy(std.ColorVector* self) {
         colorsTidy(self);
     }
 
-    internal static unsafe std.bo* colorsInit(std.bo* self) {
+    internal static unsafe std.ColorVector* colorsInit(std.ColorVector* self) {
         *(int*)self = 0;
         *(int*)((byte*)self + 4) = 0;
         *(int*)((byte*)self + 8) = 0;
@@ -933,49 +933,49 @@ internal partial class Module1 {
     internal static unsafe void stringValCleanup(std.ey* self) {
     }
 
-    internal static unsafe std.fa* uintAllocator(std.bn* self) {
+    internal static unsafe std.fa* uintAllocator(std.UintVector* self) {
         return (std.fa*)self;
     }
 
-    internal static unsafe void uintOrphanRange(std.bn* self, uint* _First, uint* _Last) {
+    internal static unsafe void uintOrphanRange(std.UintVector* self, uint* _First, uint* _Last) {
     }
 
-    internal static unsafe void uintDestroyRange(std.bn* self, uint* _First, uint* _Last) {
+    internal static unsafe void uintDestroyRange(std.UintVector* self, uint* _First, uint* _Last) {
     }
 
-    internal static unsafe std.fb* pathAllocator(std.bp* self) {
+    internal static unsafe std.fb* pathAllocator(std.PathVector* self) {
         return (std.fb*)self;
     }
 
-    internal static unsafe void pathsOrphanRange(std.bp* self, std.dm* _First, std.dm* _Last) {
+    internal static unsafe void pathsOrphanRange(std.PathVector* self, std.PointVector* _First, std.PointVector* _Last) {
     }
 
-    internal static unsafe void pathsDestroyRange(std.bp* self, std.dm* _First, std.dm* _Last) {
-        std.dm* current = _First;
+    internal static unsafe void pathsDestroyRange(std.PathVector* self, std.PointVector* _First, std.PointVector* _Last) {
+        std.PointVector* current = _First;
         if (_First != _Last) {
             do {
                 pointsTidy(current);
-                current = (std.dm*)((byte*)current + 12);
+                current = (std.PointVector*)((byte*)current + 12);
             }
             while (current != _Last);
         }
     }
 
-    internal static unsafe std.fc* pointAllocator(std.dm* self) {
+    internal static unsafe std.fc* pointAllocator(std.PointVector* self) {
         return (std.fc*)self;
     }
 
-    internal static unsafe void pointsOrphanRange(std.dm* self, Point* _First, Point* _Last) {
+    internal static unsafe void pointsOrphanRange(std.PointVector* self, Point* _First, Point* _Last) {
     }
 
-    internal static unsafe void pointsDestroyRange(std.dm* self, Point* _First, Point* _Last) {
+    internal static unsafe void pointsDestroyRange(std.PointVector* self, Point* _First, Point* _Last) {
     }
 
-    internal static unsafe uint pointCapacity(std.dm* self) {
+    internal static unsafe uint pointCapacity(std.PointVector* self) {
         return (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 3);
     }
 
-    internal static unsafe uint pointMaxSize(std.dm* self) {
+    internal static unsafe uint pointMaxSize(std.PointVector* self) {
         return 536870911u;
     }
 
@@ -1103,11 +1103,11 @@ internal partial class Module1 {
         return (std.fc*)self;
     }
 
-    internal static unsafe std.fc* pointAllocatorConst(std.dm* self) {
+    internal static unsafe std.fc* pointAllocatorConst(std.PointVector* self) {
         return (std.fc*)self;
     }
 
-    internal static unsafe void pointsMove(std.dm* self, Point* _First, Point* _Last, Point* _Dest) {
+    internal static unsafe void pointsMove(std.PointVector* self, Point* _First, Point* _Last, Point* _Dest) {
         movePoints(_First, _Last, _Dest, (std.fc*)self);
     }
 
@@ -1137,11 +1137,11 @@ internal partial class Module1 {
         return (Point*)block;
     }
 
-    internal static unsafe std.fo* colorAllocator(std.bo* self) {
+    internal static unsafe std.fo* colorAllocator(std.ColorVector* self) {
         return (std.fo*)self;
     }
 
-    internal static unsafe void colorsOrphanRange(std.bo* self, Color* _First, Color* _Last) {
+    internal static unsafe void colorsOrphanRange(std.ColorVector* self, Color* _First, Color* _Last) {
     }
 
     internal static unsafe std.fe* charAllocator(std.eu* self) {
@@ -1201,7 +1201,7 @@ internal partial class Module1 {
         return (std.fc*)self;
     }
 
-    internal static unsafe void pointsMoveIfNoexcept(std.dm* self, Point* _First, Point* _Last, Point* _Dest, std.ce tag) {
+    internal static unsafe void pointsMoveIfNoexcept(std.PointVector* self, Point* _First, Point* _Last, Point* _Dest, std.ce tag) {
         movePoints(_First, _Last, _Dest, (std.fc*)self);
     }
 
@@ -1289,21 +1289,21 @@ internal partial class Module1 {
     /// Shrinking destroys the trailing 12-byte entries with pointsTidy before moving end back. Growing past
     /// capacity goes to pathsResizeReallocate, and growing within capacity value-constructs the new entries with valueConstructPaths.
     /// </summary>
-    internal static unsafe void pathsResize(std.bp* self, uint _Newsize, std._Value_init_tag* _Val) {
-        std.dm* current, newLast;
+    internal static unsafe void pathsResize(std.PathVector* self, uint _Newsize, std._Value_init_tag* _Val) {
+        std.PointVector* current, newLast;
         uint oldSize;
         int first;
         int last = *(int*)((byte*)self + 4);
         first = *(int*)self;
         oldSize = (uint)((last - first) / 12);
         if (_Newsize < oldSize) {
-            newLast = (std.dm*)((int)(_Newsize * 12u) + first);
-            std.dm* oldLast = (std.dm*)last;
+            newLast = (std.PointVector*)((int)(_Newsize * 12u) + first);
+            std.PointVector* oldLast = (std.PointVector*)last;
             current = newLast;
             if (newLast != oldLast) {
                 do {
                     pointsTidy(current);
-                    current = (std.dm*)((byte*)current + 12);
+                    current = (std.PointVector*)((byte*)current + 12);
                 }
                 while (current != oldLast);
             }
@@ -1314,22 +1314,22 @@ internal partial class Module1 {
                 pathsResizeReallocate(self, _Newsize, _Val);
             }
             else {
-                std.dm* end = (std.dm*)last;
+                std.PointVector* end = (std.PointVector*)last;
                 std._Value_init_tag tag = *_Val;
                 *(int*)((byte*)self + 4) = (int)valueConstructPaths(end, _Newsize - oldSize, (std.fb*)self);
             }
         }
     }
 
-    internal static unsafe std.dm* forwardPath(std.dm* _Arg) {
+    internal static unsafe std.PointVector* forwardPath(std.PointVector* _Arg) {
         return _Arg;
     }
 
-    internal static unsafe std.dm* unfancyPath(std.dm* _Ptr) {
+    internal static unsafe std.PointVector* unfancyPath(std.PointVector* _Ptr) {
         return _Ptr;
     }
 
-    internal static unsafe void constructPath(std.fb* allocator, std.dm* _Ptr, std.dm* value) {
+    internal static unsafe void constructPath(std.fb* allocator, std.PointVector* _Ptr, std.PointVector* value) {
         pointsCopyInit(_Ptr, value);
     }
 
@@ -1344,7 +1344,7 @@ internal partial class Module1 {
     /// Points need no per-element cleanup, so shrinking just moves end back by 8 bytes per dropped
     /// point.
     /// </summary>
-    internal static unsafe void pointsResize(std.dm* self, uint _Newsize, std._Value_init_tag* _Val) {
+    internal static unsafe void pointsResize(std.PointVector* self, uint _Newsize, std._Value_init_tag* _Val) {
         uint oldSize;
         int first;
         int last = *(int*)((byte*)self + 4);
@@ -1388,7 +1388,7 @@ internal partial class Module1 {
     /// <summary>
     /// Colours are 3 bytes and need no cleanup, so shrinking only moves end.
     /// </summary>
-    internal static unsafe void colorsResize(std.bo* self, uint _Newsize, std._Value_init_tag* _Val) {
+    internal static unsafe void colorsResize(std.ColorVector* self, uint _Newsize, std._Value_init_tag* _Val) {
         uint oldSize;
         int first;
         int last = *(int*)((byte*)self + 4);
@@ -1438,11 +1438,11 @@ internal partial class Module1 {
     internal static unsafe void destroyUintRange(uint* _First, uint* _Last, std.fa* _Al) {
     }
 
-    internal static unsafe void destroyPathRange(std.dm* _First, std.dm* _Last, std.fb* _Al) {
+    internal static unsafe void destroyPathRange(std.PointVector* _First, std.PointVector* _Last, std.fb* _Al) {
         if (_First != _Last) {
             do {
                 pointsTidy(_First);
-                _First = (std.dm*)((byte*)_First + 12);
+                _First = (std.PointVector*)((byte*)_First + 12);
             }
             while (_First != _Last);
         }
@@ -1518,7 +1518,7 @@ internal partial class Module1 {
         return self;
     }
 
-    internal static unsafe std.gh* initUintVectorVal(std.gh* self) {
+    internal static unsafe std.UintVectorVal* initUintVectorVal(std.UintVectorVal* self) {
         *(int*)self = 0;
         *(int*)((byte*)self + 4) = 0;
         *(int*)((byte*)self + 8) = 0;
@@ -1529,7 +1529,7 @@ internal partial class Module1 {
     /// Grows capacity by half, so 10 becomes 15. It returns the requested size when that is larger,
     /// and caps at the maximum count.
     /// </summary>
-    internal static unsafe uint uintGrowth(std.bn* self, uint _Newsize) {
+    internal static unsafe uint uintGrowth(std.UintVector* self, uint _Newsize) {
         uint oldCapacity = (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 2);
         uint geometric;
         uint half = oldCapacity >> 1;
@@ -1552,20 +1552,20 @@ internal partial class Module1 {
     /// <summary>
     /// memmove allows _Dest to overlap the source range.
     /// </summary>
-    internal static unsafe void uintMove(std.bn* self, uint* _First, uint* _Last, uint* _Dest) {
+    internal static unsafe void uintMove(std.UintVector* self, uint* _First, uint* _Last, uint* _Dest) {
         memmove((void*)_Dest, (void*)_First, (uint)(int)((byte*)_Last - (byte*)_First));
     }
 
     /// <summary>
     /// Returns _Dest advanced by the whole 4-byte entries moved.
     /// </summary>
-    internal static unsafe uint* uintMoveResult(std.bn* self, uint* _First, uint* _Last, uint* _Dest) {
+    internal static unsafe uint* uintMoveResult(std.UintVector* self, uint* _First, uint* _Last, uint* _Dest) {
         int length = (int)((byte*)_Last - (byte*)_First);
         memmove((void*)_Dest, (void*)_First, (uint)length);
         return (uint*)((length >> 2) * 4 + (byte*)_Dest);
     }
 
-    internal static unsafe uint uintMaxSize(std.bn* self) {
+    internal static unsafe uint uintMaxSize(std.UintVector* self) {
         return 1073741823u;
     }
 
@@ -1594,7 +1594,7 @@ internal partial class Module1 {
         return self;
     }
 
-    internal static unsafe std.gi* initPathVectorVal(std.gi* self) {
+    internal static unsafe std.PathVectorVal* initPathVectorVal(std.PathVectorVal* self) {
         *(int*)self = 0;
         *(int*)((byte*)self + 4) = 0;
         *(int*)((byte*)self + 8) = 0;
@@ -1604,7 +1604,7 @@ internal partial class Module1 {
     /// <summary>
     /// Grows by 1.5 like uintGrowth, capped at 357913941 entries of 12 bytes.
     /// </summary>
-    internal static unsafe uint pathGrowth(std.bp* self, uint _Newsize) {
+    internal static unsafe uint pathGrowth(std.PathVector* self, uint _Newsize) {
         uint oldCapacity = (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 12);
         uint geometric;
         uint half = oldCapacity >> 1;
@@ -1622,26 +1622,26 @@ internal partial class Module1 {
         return result;
     }
 
-    internal static unsafe void pathsMove(std.bp* self, std.dm* _First, std.dm* _Last, std.dm* _Dest) {
+    internal static unsafe void pathsMove(std.PathVector* self, std.PointVector* _First, std.PointVector* _Last, std.PointVector* _Dest) {
         movePaths(_First, _Last, _Dest, (std.fb*)self);
     }
 
-    internal static unsafe std.dm* pathsMoveResult(std.bp* self, std.dm* _First, std.dm* _Last, std.dm* _Dest) {
+    internal static unsafe std.PointVector* pathsMoveResult(std.PathVector* self, std.PointVector* _First, std.PointVector* _Last, std.PointVector* _Dest) {
         return movePaths(_First, _Last, _Dest, (std.fb*)self);
     }
 
-    internal static unsafe std.dm* pathsValueConstruct(std.bp* self, std.dm* _Dest, uint _Count, std._Value_init_tag tag) {
+    internal static unsafe std.PointVector* pathsValueConstruct(std.PathVector* self, std.PointVector* _Dest, uint _Count, std._Value_init_tag tag) {
         return valueConstructPaths(_Dest, _Count, (std.fb*)self);
     }
 
-    internal static unsafe uint pathMaxSize(std.bp* self) {
+    internal static unsafe uint pathMaxSize(std.PathVector* self) {
         return 357913941u;
     }
 
     /// <summary>
     /// The limit 357913941 is 0xFFFFFFFF / 12, so the byte count for 12-byte entries cannot wrap.
     /// </summary>
-    internal static unsafe std.dm* allocatePaths(std.fb* allocator, uint _Count) {
+    internal static unsafe std.PointVector* allocatePaths(std.fb* allocator, uint _Count) {
         if (_Count > 357913941u) {
             throwBadArrayLength();
         }
@@ -1656,14 +1656,14 @@ internal partial class Module1 {
         else {
             block = null;
         }
-        return (std.dm*)block;
+        return (std.PointVector*)block;
     }
 
     internal static unsafe std.fb* pathAllocatorSelf(std.fb* self) {
         return self;
     }
 
-    internal static unsafe std.gj* initPointVectorVal(std.gj* self) {
+    internal static unsafe std.PointVectorVal* initPointVectorVal(std.PointVectorVal* self) {
         *(int*)self = 0;
         *(int*)((byte*)self + 4) = 0;
         *(int*)((byte*)self + 8) = 0;
@@ -1673,7 +1673,7 @@ internal partial class Module1 {
     /// <summary>
     /// Grows by 1.5 like uintGrowth, capped at 536870911 points of 8 bytes.
     /// </summary>
-    internal static unsafe uint pointGrowth(std.dm* self, uint _Newsize) {
+    internal static unsafe uint pointGrowth(std.PointVector* self, uint _Newsize) {
         uint oldCapacity = (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 3);
         uint geometric;
         uint half = oldCapacity >> 1;
@@ -1691,11 +1691,11 @@ internal partial class Module1 {
         return result;
     }
 
-    internal static unsafe Point* pointsMoveResult(std.dm* self, Point* _First, Point* _Last, Point* _Dest) {
+    internal static unsafe Point* pointsMoveResult(std.PointVector* self, Point* _First, Point* _Last, Point* _Dest) {
         return movePointsTo(_First, _Last, _Dest, (std.fc*)self);
     }
 
-    internal static unsafe Point* pointsValueConstruct(std.dm* self, Point* _Dest, uint _Count, std._Value_init_tag tag) {
+    internal static unsafe Point* pointsValueConstruct(std.PointVector* self, Point* _Dest, uint _Count, std._Value_init_tag tag) {
         return valueConstructPoints(_Dest, _Count, (std.fc*)self);
     }
 
@@ -1703,17 +1703,17 @@ internal partial class Module1 {
         return self;
     }
 
-    internal static unsafe std.gk* initColorVectorVal(std.gk* self) {
+    internal static unsafe std.ColorVectorVal* initColorVectorVal(std.ColorVectorVal* self) {
         *(int*)self = 0;
         *(int*)((byte*)self + 4) = 0;
         *(int*)((byte*)self + 8) = 0;
         return self;
     }
 
-    internal static unsafe void colorsDestroyRange(std.bo* self, Color* _First, Color* _Last) {
+    internal static unsafe void colorsDestroyRange(std.ColorVector* self, Color* _First, Color* _Last) {
     }
 
-    internal static unsafe Color* colorsValueConstruct(std.bo* self, Color* _Dest, uint _Count, std._Value_init_tag tag) {
+    internal static unsafe Color* colorsValueConstruct(std.ColorVector* self, Color* _Dest, uint _Count, std._Value_init_tag tag) {
         return valueConstructColors(_Dest, _Count, (std.fo*)self);
     }
 
@@ -1731,19 +1731,19 @@ internal partial class Module1 {
     internal static unsafe void releaseOwnedPath(std.gl* self) {
         uint owned = (uint)*(int*)self;
         if (owned != 0u) {
-            pointsTidy((std.dm*)owned);
+            pointsTidy((std.PointVector*)owned);
         }
     }
 
-    internal static unsafe std.fa* uintAllocatorConst(std.bn* self) {
+    internal static unsafe std.fa* uintAllocatorConst(std.UintVector* self) {
         return (std.fa*)self;
     }
 
-    internal static unsafe void uintMoveIfNoexcept(std.bn* self, uint* _First, uint* _Last, uint* _Dest, std.bv tag) {
+    internal static unsafe void uintMoveIfNoexcept(std.UintVector* self, uint* _First, uint* _Last, uint* _Dest, std.bv tag) {
         memmove((void*)_Dest, (void*)_First, (uint)(int)((byte*)_Last - (byte*)_First));
     }
 
-    internal static unsafe uint uintCapacity(std.bn* self) {
+    internal static unsafe uint uintCapacity(std.UintVector* self) {
         return (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 2);
     }
 
@@ -1751,15 +1751,15 @@ internal partial class Module1 {
         return 1073741823u;
     }
 
-    internal static unsafe std.fb* pathAllocatorConst(std.bp* self) {
+    internal static unsafe std.fb* pathAllocatorConst(std.PathVector* self) {
         return (std.fb*)self;
     }
 
-    internal static unsafe void pathsMoveIfNoexcept(std.bp* self, std.dm* _First, std.dm* _Last, std.dm* _Dest, std.bv tag) {
+    internal static unsafe void pathsMoveIfNoexcept(std.PathVector* self, std.PointVector* _First, std.PointVector* _Last, std.PointVector* _Dest, std.bv tag) {
         movePaths(_First, _Last, _Dest, (std.fb*)self);
     }
 
-    internal static unsafe uint pathCapacity(std.bp* self) {
+    internal static unsafe uint pathCapacity(std.PathVector* self) {
         return (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 12);
     }
 
@@ -1771,7 +1771,7 @@ internal partial class Module1 {
     /// Points begin, end and capacity at a fresh buffer of _Newcapacity points with no elements. It
     /// does not free any earlier buffer.
     /// </summary>
-    internal static unsafe void pointsBuy(std.dm* self, uint _Newcapacity) {
+    internal static unsafe void pointsBuy(std.PointVector* self, uint _Newcapacity) {
         Point* buffer = allocatePoints((std.fc*)self, _Newcapacity);
         *(int*)self = (int)buffer;
         *(int*)((byte*)self + 4) = (int)buffer;
@@ -1798,7 +1798,7 @@ internal partial class Module1 {
         return _Arg;
     }
 
-    internal static unsafe void destroyPath(std.fb* allocator, std.dm* _Ptr) {
+    internal static unsafe void destroyPath(std.fb* allocator, std.PointVector* _Ptr) {
         pointsTidy(_Ptr);
     }
 
@@ -1864,8 +1864,8 @@ internal partial class Module1 {
         return _Count << 2;
     }
 
-    internal static unsafe std.dm* unwrapPathIterator(std.dm** _It) {
-        return (std.dm*)*(int*)_It;
+    internal static unsafe std.PointVector* unwrapPathIterator(std.PointVector** _It) {
+        return (std.PointVector*)*(int*)_It;
     }
 
     internal static uint pathByteCount(uint _Count) {
@@ -1882,14 +1882,14 @@ internal partial class Module1 {
         return self;
     }
 
-    internal static unsafe Point* pointsUninitializedMove(std.dm* self, Point* _First, Point* _Last, Point* _Dest) {
+    internal static unsafe Point* pointsUninitializedMove(std.PointVector* self, Point* _First, Point* _Last, Point* _Dest) {
         return movePoints(_First, _Last, _Dest, (std.fc*)self);
     }
 
     /// <summary>
     /// pointsTidy always runs. The 12-byte block itself is deleted only when bit 0 of flags is set.
     /// </summary>
-    internal static unsafe void* pathDeletingDestructor(std.dm* self, uint flags) {
+    internal static unsafe void* pathDeletingDestructor(std.PointVector* self, uint flags) {
         pointsTidy(self);
         if ((flags & 1u) != 0u) {
             delete((void*)self, 12u);
@@ -1917,29 +1917,29 @@ internal partial class Module1 {
     /// Setting the start equal to the current slot empties the range, so pathBackoutDestroy then
     /// destroys nothing.
     /// </summary>
-    internal static unsafe std.dm* pathBackoutRelease(std.gv* self) {
+    internal static unsafe std.PointVector* pathBackoutRelease(std.gv* self) {
         int last = *(int*)((byte*)self + 4);
         *(int*)self = last;
-        return (std.dm*)last;
+        return (std.PointVector*)last;
     }
 
     /// <summary>
     /// Destroys every entry built since init, unless release has run first.
     /// </summary>
     internal static unsafe void pathBackoutDestroy(std.gv* self) {
-        std.dm* current;
-        std.dm* last = (std.dm*)*(int*)((byte*)self + 4);
-        current = (std.dm*)*(int*)self;
+        std.PointVector* current;
+        std.PointVector* last = (std.PointVector*)*(int*)((byte*)self + 4);
+        current = (std.PointVector*)*(int*)self;
         if (current != last) {
             do {
                 pointsTidy(current);
-                current = (std.dm*)((byte*)current + 12);
+                current = (std.PointVector*)((byte*)current + 12);
             }
             while (current != last);
         }
     }
 
-    internal static unsafe std.gv* pathBackoutInit(std.gv* self, std.dm* _Dest, std.fb* _Al_) {
+    internal static unsafe std.gv* pathBackoutInit(std.gv* self, std.PointVector* _Dest, std.fb* _Al_) {
         *(int*)self = (int)_Dest;
         *(int*)((byte*)self + 4) = (int)_Dest;
         *(int*)((byte*)self + 8) = (int)_Al_;
@@ -1949,7 +1949,7 @@ internal partial class Module1 {
     /// <summary>
     /// Grows by 1.5 like uintGrowth, capped at 1431655765 colours of 3 bytes.
     /// </summary>
-    internal static unsafe uint colorGrowth(std.bo* self, uint _Newsize) {
+    internal static unsafe uint colorGrowth(std.ColorVector* self, uint _Newsize) {
         uint oldCapacity = (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 3);
         uint geometric;
         uint half = oldCapacity >> 1;
@@ -1967,11 +1967,11 @@ internal partial class Module1 {
         return result;
     }
 
-    internal static unsafe void colorsMove(std.bo* self, Color* _First, Color* _Last, Color* _Dest) {
+    internal static unsafe void colorsMove(std.ColorVector* self, Color* _First, Color* _Last, Color* _Dest) {
         moveColors(_First, _Last, _Dest, (std.fo*)self);
     }
 
-    internal static unsafe uint colorMaxSize(std.bo* self) {
+    internal static unsafe uint colorMaxSize(std.ColorVector* self) {
         return 1431655765u;
     }
 
@@ -1996,15 +1996,15 @@ internal partial class Module1 {
         return (Color*)block;
     }
 
-    internal static unsafe std.fo* colorAllocatorConst(std.bo* self) {
+    internal static unsafe std.fo* colorAllocatorConst(std.ColorVector* self) {
         return (std.fo*)self;
     }
 
-    internal static unsafe void colorsMoveIfNoexcept(std.bo* self, Color* _First, Color* _Last, Color* _Dest, std.bv tag) {
+    internal static unsafe void colorsMoveIfNoexcept(std.ColorVector* self, Color* _First, Color* _Last, Color* _Dest, std.bv tag) {
         moveColors(_First, _Last, _Dest, (std.fo*)self);
     }
 
-    internal static unsafe uint colorCapacity(std.bo* self) {
+    internal static unsafe uint colorCapacity(std.ColorVector* self) {
         return (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 3);
     }
 
@@ -2031,17 +2031,17 @@ internal partial class Module1 {
         return (uint*)((int)length + (byte*)_Dest);
     }
 
-    internal static unsafe std.dm* passPath(std.dm* _Arg) {
+    internal static unsafe std.PointVector* passPath(std.PointVector* _Arg) {
         return _Arg;
     }
 
-    internal static unsafe void pathBackoutEmplace(std.gv* self, std.dm* value) {
-        pathMoveConstruct((std.dm*)*(int*)((byte*)self + 4), value);
+    internal static unsafe void pathBackoutEmplace(std.gv* self, std.PointVector* value) {
+        pathMoveConstruct((std.PointVector*)*(int*)((byte*)self + 4), value);
         *(int*)((byte*)self + 4) = *(int*)((byte*)self + 4) + 12;
     }
 
     internal static unsafe void pathBackoutEmplaceDefault(std.gv* self) {
-        std.dm* slot = (std.dm*)*(int*)((byte*)self + 4);
+        std.PointVector* slot = (std.PointVector*)*(int*)((byte*)self + 4);
         *(int*)slot = 0;
         *(int*)((byte*)slot + 4) = 0;
         *(int*)((byte*)slot + 8) = 0;
@@ -2093,15 +2093,15 @@ internal partial class Module1 {
         return (Color*)*(int*)_It;
     }
 
-    internal static unsafe std.dm* forwardPathValue(std.dm* _Arg) {
+    internal static unsafe std.PointVector* forwardPathValue(std.PointVector* _Arg) {
         return _Arg;
     }
 
-    internal static unsafe void constructPathMove(std.fb* allocator, std.dm* _Ptr, std.dm* value) {
+    internal static unsafe void constructPathMove(std.fb* allocator, std.PointVector* _Ptr, std.PointVector* value) {
         pathMoveConstruct(_Ptr, value);
     }
 
-    internal static unsafe void constructPathDefault(std.fb* allocator, std.dm* _Ptr) {
+    internal static unsafe void constructPathDefault(std.fb* allocator, std.PointVector* _Ptr) {
         *(int*)_Ptr = 0;
         *(int*)((byte*)_Ptr + 4) = 0;
         *(int*)((byte*)_Ptr + 8) = 0;
@@ -2139,7 +2139,7 @@ internal partial class Module1 {
     /// Takes the three words from _Right and zeroes them, so _Right no longer refers to the moved
     /// buffer.
     /// </summary>
-    internal static unsafe std.dm* pathMoveConstruct(std.dm* self, std.dm* _Right) {
+    internal static unsafe std.PointVector* pathMoveConstruct(std.PointVector* self, std.PointVector* _Right) {
         *(int*)self = *(int*)_Right;
         *(int*)((byte*)self + 4) = *(int*)((byte*)_Right + 4);
         *(int*)((byte*)self + 8) = *(int*)((byte*)_Right + 8);
@@ -2149,7 +2149,7 @@ internal partial class Module1 {
         return self;
     }
 
-    internal static unsafe void pathMoveFrom(std.dm* self, std.dm* _Right, std.bv tag) {
+    internal static unsafe void pathMoveFrom(std.PointVector* self, std.PointVector* _Right, std.bv tag) {
         *(int*)self = *(int*)_Right;
         *(int*)((byte*)self + 4) = *(int*)((byte*)_Right + 4);
         *(int*)((byte*)self + 8) = *(int*)((byte*)_Right + 8);
@@ -2158,7 +2158,7 @@ internal partial class Module1 {
         *(int*)((byte*)_Right + 8) = 0;
     }
 
-    internal static unsafe void pointVectorValMove(std.gj* self, std.gj* _Right) {
+    internal static unsafe void pointVectorValMove(std.PointVectorVal* self, std.PointVectorVal* _Right) {
         *(int*)self = *(int*)_Right;
         *(int*)((byte*)self + 4) = *(int*)((byte*)_Right + 4);
         *(int*)((byte*)self + 8) = *(int*)((byte*)_Right + 8);

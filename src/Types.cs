@@ -9,23 +9,23 @@ namespace std {
     /// Vectors of uint, Color, Point, Point vectors and path lists: first, last, end of capacity.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct bn { }
+    internal struct UintVector { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct bo { }
+    internal struct ColorVector { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct dm { }
+    internal struct PointVector { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct bp { }
+    internal struct PathVector { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct dn { }
+    internal struct ShapeVector { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct gh { }
+    internal struct UintVectorVal { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct gi { }
+    internal struct PathVectorVal { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct gj { }
+    internal struct PointVectorVal { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct gk { }
+    internal struct ColorVectorVal { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]
     internal struct fk { }
     [StructLayout(LayoutKind.Sequential, Size = 12)]

@@ -3,12 +3,12 @@ using Xunit;
 public unsafe class DrawingTests {
     [Fact]
     public void DrawPathsSetsTheSegmentsPixelsAndNoneOutside() {
-        std.bo* data = (std.bo*)Module1.malloc(12u);
+        std.ColorVector* data = (std.ColorVector*)Module1.malloc(12u);
         Module1.colorsInit(data);
         std._Value_init_tag tag;
         Module1.colorsResize(data, 100u, &tag);
-        std.bp* paths = (std.bp*)Module1.malloc(12u);
-        std.dm* path = (std.dm*)Module1.malloc(12u);
+        std.PathVector* paths = (std.PathVector*)Module1.malloc(12u);
+        std.PointVector* path = (std.PointVector*)Module1.malloc(12u);
         Module1.pathsInit(paths);
         Module1.pointsInit(path);
         float[] xy = { 2f, 3f, 7f, 3f, 7f, 20f };

@@ -32,7 +32,7 @@ public class Form1Tests {
             Assert.Equal(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel(7, 4).ToArgb());
             Assert.Equal(System.Drawing.Color.Lime.ToArgb(), bitmap.GetPixel(15, 4).ToArgb());
             Assert.Equal(System.Drawing.Color.Black.ToArgb(), bitmap.GetPixel(6, 5).ToArgb());
-            fixed (std.dn* shapes = &Module1.loadedShapes) {
+            fixed (std.ShapeVector* shapes = &Module1.loadedShapes) {
                 Assert.Equal(3u, Module1.pathListCount(shapes));
             }
             Assert.False(form.drawFile(text));

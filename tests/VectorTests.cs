@@ -9,7 +9,7 @@ public unsafe class VectorTests {
 
     [Fact]
     public void PointsGrowPastTheLargeBlockSizeWithTheirElementsKept() {
-        std.dm* points = (std.dm*)Module1.malloc(12u);
+        std.PointVector* points = (std.PointVector*)Module1.malloc(12u);
         Module1.pointsInit(points);
         for (int i = 0; i < 1000; ++i) {
             Point pt = point(i, -i);
@@ -39,8 +39,8 @@ public unsafe class VectorTests {
 
     [Fact]
     public void PathsCopyTheirPointsAndGrowAndResize() {
-        std.bp* paths = (std.bp*)Module1.malloc(12u);
-        std.dm* path = (std.dm*)Module1.malloc(12u);
+        std.PathVector* paths = (std.PathVector*)Module1.malloc(12u);
+        std.PointVector* path = (std.PointVector*)Module1.malloc(12u);
         Module1.pathsInit(paths);
         Module1.pointsInit(path);
         Point pt = point(1f, 2f);
@@ -49,7 +49,7 @@ public unsafe class VectorTests {
             Module1.pathsPushBack(paths, path);
         }
         Assert.Equal(400u, Module1.pathCount(paths));
-        std.dm* copy = Module1.pathAt(paths, 399u);
+        std.PointVector* copy = Module1.pathAt(paths, 399u);
         Assert.Equal(1u, Module1.pointCount(copy));
         Assert.NotEqual(*(int*)path, *(int*)copy);
         Assert.Equal(2f, *(float*)((byte*)Module1.pointAt(copy, 0u) + 4));
@@ -65,7 +65,7 @@ public unsafe class VectorTests {
 
     [Fact]
     public void ColoursAndUintsGrowWithTheirElementsKept() {
-        std.bo* colors = (std.bo*)Module1.malloc(12u);
+        std.ColorVector* colors = (std.ColorVector*)Module1.malloc(12u);
         Module1.colorsInit(colors);
         std._Value_init_tag tag;
         Module1.colorsResize(colors, 2u, &tag);
@@ -76,7 +76,7 @@ public unsafe class VectorTests {
         Assert.Equal(0, *((byte*)Module1.colorAt(colors, 2999u) + 2));
         Module1.colorsDestroy(colors);
 
-        std.bn* values = (std.bn*)Module1.malloc(12u);
+        std.UintVector* values = (std.UintVector*)Module1.malloc(12u);
         Module1.uintVectorInit(values);
         for (uint i = 0; i < 2000u; ++i) {
             Module1.uintPushBack(values, &i);
